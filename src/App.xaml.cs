@@ -1,6 +1,5 @@
 using System.Diagnostics;
 using System.Windows;
-using Syrovio.Dalieco.Backend.Properties;
 
 namespace Syrovio.Dalieco
 {
@@ -24,7 +23,7 @@ namespace Syrovio.Dalieco
             // running.
             if (Process.GetProcessesByName(Process.GetCurrentProcess().ProcessName).Length > 1)
             {
-                MessageBox.Show(Backend.Properties.Resources.APP_IS_RUNNING);
+                MessageBox.Show(Dalieco.Properties.Resources.APP_IS_RUNNING);
                 Current.Shutdown();
                 // Returning skips base.OnStartup, so no main window is ever opened.
                 return;

@@ -968,6 +968,12 @@ namespace Syrovio.Dalieco.Properties {
             }
         }
         
+        internal static string IDS_TabHeaderDevice {
+            get {
+                return ResourceManager.GetString("IDS_TabHeaderDevice", resourceCulture);
+            }
+        }
+        
         internal static string IDS_TabHeaderDiagnose {
             get {
                 return ResourceManager.GetString("IDS_TabHeaderDiagnose", resourceCulture);

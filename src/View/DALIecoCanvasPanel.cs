@@ -12,7 +12,7 @@ namespace Syrovio.Dalieco.View
   using Syrovio.Dalieco.Backend.Converter;
   using Syrovio.Dalieco.Backend.Model;
   using Syrovio.Dalieco.Backend.Model.DaliecoModeDependentV1;
-  using Syrovio.Dalieco.Backend.Properties;
+  using Canvas = global::Canvas;
 
   /// <summary>
   /// User control to display a dalieco canvas panel.
@@ -966,7 +966,7 @@ namespace Syrovio.Dalieco.View
     {
       if (isLightRegulated)
       {
-        return text + " " + Syrovio.Dalieco.Backend.Properties.Resources.IDS_CanvasRegulated;
+        return text + " " + Syrovio.Dalieco.Properties.Resources.IDS_CanvasRegulated;
       }
       return text;
     }
@@ -975,7 +975,7 @@ namespace Syrovio.Dalieco.View
     {
       if (isLightRegulated)
       {
-        return text + " " + Syrovio.Dalieco.Backend.Properties.Resources.IDS_CanvasOffset;
+        return text + " " + Syrovio.Dalieco.Properties.Resources.IDS_CanvasOffset;
       }
       return text;
     }
@@ -1278,7 +1278,7 @@ namespace Syrovio.Dalieco.View
       Canvas.DALIecoCanvasPanel panel = (host.Child as Canvas.DALIecoCanvasPanel);
 
       // First Header
-      string firstHeader = Syrovio.Dalieco.Backend.Properties.Resources.IDS_CanvasOff;
+      string firstHeader = Syrovio.Dalieco.Properties.Resources.IDS_CanvasOff;
       panel[HeaderStart].PointsWithInformationFormated.Clear();
       panel[HeaderStart].Points.Clear();
       // While the timer runs with an endless standby, the cycle starts in that standby, so the
@@ -1287,11 +1287,11 @@ namespace Syrovio.Dalieco.View
       {
         if (IsStandBy1Available && IsStandBy1Infinite)
         {
-          firstHeader = Syrovio.Dalieco.Backend.Properties.Resources.IDS_CanvasStandBy1;
+          firstHeader = Syrovio.Dalieco.Properties.Resources.IDS_CanvasStandBy1;
         }
         else if (IsStandBy2Ch1Available && IsStandBy2Infinite)
         {
-          firstHeader = Syrovio.Dalieco.Backend.Properties.Resources.IDS_CanvasStandBy2;
+          firstHeader = Syrovio.Dalieco.Properties.Resources.IDS_CanvasStandBy2;
         }
       }
       FillHeader(HeaderStart, "START", firstHeader, Positions.Zero, Positions.StartFadeToOn);
@@ -1299,7 +1299,7 @@ namespace Syrovio.Dalieco.View
       // Second Header
       panel[HeaderOn].PointsWithInformationFormated.Clear();
       panel[HeaderOn].Points.Clear();
-      FillHeader(HeaderOn, "ON", Syrovio.Dalieco.Backend.Properties.Resources.IDS_CanvasOn, Positions.StartOn, Positions.StartFadeToStandBy1);
+      FillHeader(HeaderOn, "ON", Syrovio.Dalieco.Properties.Resources.IDS_CanvasOn, Positions.StartOn, Positions.StartFadeToStandBy1);
 
       // Third Header
       panel[HeaderStandBy1].PointsWithInformationFormated.Clear();
@@ -1321,12 +1321,12 @@ namespace Syrovio.Dalieco.View
       {
         if (IsStandBy1Available)
         {
-          FillHeader(HeaderStandBy1, "STANDBY1", Syrovio.Dalieco.Backend.Properties.Resources.IDS_CanvasStandBy1, Positions.StartStandBy1, IsStandBy1Infinite ? Positions.End : IsStandBy2Available ? Positions.StartFadeToStandBy2 : Positions.StartFadeToOff);
+          FillHeader(HeaderStandBy1, "STANDBY1", Syrovio.Dalieco.Properties.Resources.IDS_CanvasStandBy1, Positions.StartStandBy1, IsStandBy1Infinite ? Positions.End : IsStandBy2Available ? Positions.StartFadeToStandBy2 : Positions.StartFadeToOff);
         }
 
         if (IsStandBy2Available)
         {
-          FillHeader(HeaderStandBy2, "STANDBY2", Syrovio.Dalieco.Backend.Properties.Resources.IDS_CanvasStandBy2, Positions.StartStandBy2, IsStandBy2Infinite ? Positions.End : Positions.StartFadeToOff);
+          FillHeader(HeaderStandBy2, "STANDBY2", Syrovio.Dalieco.Properties.Resources.IDS_CanvasStandBy2, Positions.StartStandBy2, IsStandBy2Infinite ? Positions.End : Positions.StartFadeToOff);
         }
       }
 
@@ -1345,47 +1345,47 @@ namespace Syrovio.Dalieco.View
             if (IsStandBy2Valid)
             {
               lastPos = Positions.StartOff;
-              lastHeader = standBy2TimeSpan.HasValue ? Syrovio.Dalieco.Backend.Properties.Resources.IDS_CanvasOff : Syrovio.Dalieco.Backend.Properties.Resources.IDS_CanvasStandBy2;
+              lastHeader = standBy2TimeSpan.HasValue ? Syrovio.Dalieco.Properties.Resources.IDS_CanvasOff : Syrovio.Dalieco.Properties.Resources.IDS_CanvasStandBy2;
             }
             else // nur StandBy 1 ist gesetzt
             {
               lastPos = Positions.StartOff;
-              lastHeader = standBy1TimeSpan.HasValue ? Syrovio.Dalieco.Backend.Properties.Resources.IDS_CanvasOff : Syrovio.Dalieco.Backend.Properties.Resources.IDS_CanvasStandBy1;
+              lastHeader = standBy1TimeSpan.HasValue ? Syrovio.Dalieco.Properties.Resources.IDS_CanvasOff : Syrovio.Dalieco.Properties.Resources.IDS_CanvasStandBy1;
             }
           }
           else if (!IsStandBy1Available)
           {
             // With no usable standby, the light goes from On straight to Off at StartStandBy1.
             lastPos = Positions.StartStandBy1;
-            lastHeader = Syrovio.Dalieco.Backend.Properties.Resources.IDS_CanvasOff;
+            lastHeader = Syrovio.Dalieco.Properties.Resources.IDS_CanvasOff;
           }
           else if (IsStandBy2Valid)
           {
             lastPos = Positions.StartOff;
-            lastHeader = standBy2TimeSpan.HasValue ? Syrovio.Dalieco.Backend.Properties.Resources.IDS_CanvasOff : Syrovio.Dalieco.Backend.Properties.Resources.IDS_CanvasStandBy2;
+            lastHeader = standBy2TimeSpan.HasValue ? Syrovio.Dalieco.Properties.Resources.IDS_CanvasOff : Syrovio.Dalieco.Properties.Resources.IDS_CanvasStandBy2;
           }
           else
           {
             lastPos = Positions.StartStandBy1;
-            lastHeader = Syrovio.Dalieco.Backend.Properties.Resources.IDS_CanvasOff;
+            lastHeader = Syrovio.Dalieco.Properties.Resources.IDS_CanvasOff;
           }
         }
         // Man wird in einem Standby enden
         else if (IsStandBy1Available && IsStandBy1Infinite)
         {
           lastPos = Positions.StartStandBy1;
-          lastHeader = Syrovio.Dalieco.Backend.Properties.Resources.IDS_CanvasStandBy1;
+          lastHeader = Syrovio.Dalieco.Properties.Resources.IDS_CanvasStandBy1;
         }
         else if (IsStandBy2Available && IsStandBy2Infinite)
         {
           lastPos = Positions.StartStandBy2;
-          lastHeader = Syrovio.Dalieco.Backend.Properties.Resources.IDS_CanvasStandBy2;
+          lastHeader = Syrovio.Dalieco.Properties.Resources.IDS_CanvasStandBy2;
         }
       }
       else
       {
         lastPos = Positions.StartStandBy1;
-        lastHeader = Syrovio.Dalieco.Backend.Properties.Resources.IDS_CanvasOff;
+        lastHeader = Syrovio.Dalieco.Properties.Resources.IDS_CanvasOff;
       }
 
       FillHeader(HeaderEnd, "END", lastHeader, lastPos, Positions.End);
@@ -1501,7 +1501,7 @@ namespace Syrovio.Dalieco.View
       }
 
       // On-Value
-      string onLevelValue = IsLightRegulated ? Syrovio.Dalieco.Backend.Properties.Resources.IDS_CanvasRegulated : (daliToString.Convert(percentToDali.ConvertBack(Convert.ToDecimal(onLevelCh1), typeof(decimal), null, System.Globalization.CultureInfo.CurrentUICulture), typeof(string), minValueCh1, System.Globalization.CultureInfo.CurrentUICulture) as string) + Percent;
+      string onLevelValue = IsLightRegulated ? Syrovio.Dalieco.Properties.Resources.IDS_CanvasRegulated : (daliToString.Convert(percentToDali.ConvertBack(Convert.ToDecimal(onLevelCh1), typeof(decimal), null, System.Globalization.CultureInfo.CurrentUICulture), typeof(string), minValueCh1, System.Globalization.CultureInfo.CurrentUICulture) as string) + Percent;
       FillValue(LevelCh1, "ONCh1", Positions.StartOn, Positions.StartFadeToStandBy1, onLevelCh1, onLevelCh1, false, onLevelValue);
 
       // StandBy1-Value

@@ -30,6 +30,11 @@ namespace Syrovio.Dalieco.View
       AddHandler(KeyDownEvent, new KeyEventHandler(HandleKeyDownEvent));
 
       (DataContext as Backend.ViewModel.MainWindowVM).Dispatch = Dispatch;
+      (DataContext as Backend.ViewModel.MainWindowVM).ExpertModus = App.ExpertModus;
+
+      // File > Exit closes the window, so OnClosing runs the Exit command.
+      Exit.Click += (sender, e) => Close();
+      About.Click += (sender, e) => new AboutDialog().ShowDialog(new Backend.ViewModel.AboutDialogVM());
     }
 
 

@@ -6,7 +6,6 @@ namespace Syrovio.Dalieco.View
     using System.Windows.Media;
     using System.Windows.Media.Imaging;
     using Syrovio.Dali;
-    using Syrovio.Dalieco.Backend.Properties;
     using Syrovio.Dalieco.Backend.ViewModel;
     using Syrovio.Dalieco.Properties;
     using Syrovio.Tools.Logging;
@@ -42,12 +41,12 @@ namespace Syrovio.Dalieco.View
             // not this view's assembly.
             AboutSoftwareViewModel aboutSoftwareViewModel = new AboutSoftwareViewModel()
             {
-                 SoftwareName = Syrovio.Dalieco.Backend.Properties.Resources.IDS_ApplicationTitle,
+                 SoftwareName = Syrovio.Dalieco.Properties.Resources.IDS_ApplicationTitle,
                  SoftwareIcon = "/DALIeco;component/Images/Logo_DALIeco_48x48.png",
                  SoftwareVersion = System.Reflection.Assembly.GetEntryAssembly().GetName().Version.ToString()
             };
             aboutSoftwareView.DataContext = aboutSoftwareViewModel;
-            gtcViewModel.AddTabItem(Syrovio.Dalieco.Backend.Properties.Resources.IDS_TabHeaderAbout, aboutSoftwareView, aboutSoftwareViewModel);
+            gtcViewModel.AddTabItem(Syrovio.Dalieco.Properties.Resources.IDS_TabHeaderAbout, aboutSoftwareView, aboutSoftwareViewModel);
             
              //TabView for Device
 			if (this.DataContext is AboutDialogVM && (this.DataContext as AboutDialogVM).DeviceVM != null)
@@ -58,7 +57,7 @@ namespace Syrovio.Dalieco.View
 				{
 					AboutDevice aboutDevice = new AboutDevice();
 					aboutDevice.DataContext = vmDevice;
-					gtcViewModel.AddTabItem(Syrovio.Dalieco.Backend.Properties.Resources.IDS_TabHeaderDevice, aboutDevice, vmDevice);
+					gtcViewModel.AddTabItem(Syrovio.Dalieco.Properties.Resources.IDS_TabHeaderDevice, aboutDevice, vmDevice);
 				}
 			}
 
@@ -77,13 +76,13 @@ namespace Syrovio.Dalieco.View
                diagnoseViewModel = new DiagnoseViewModel();
             }
             diagnoseView.DataContext = diagnoseViewModel;
-            gtcViewModel.AddTabItem(Syrovio.Dalieco.Backend.Properties.Resources.IDS_TabHeaderDiagnose, diagnoseView, diagnoseViewModel);
+            gtcViewModel.AddTabItem(Syrovio.Dalieco.Properties.Resources.IDS_TabHeaderDiagnose, diagnoseView, diagnoseViewModel);
 
             //TabView for Eula
             Eula eulaView = new Eula();
             EulaViewModel eulaViewModel = new EulaViewModel();
             eulaView.DataContext = eulaViewModel;
-            gtcViewModel.AddTabItem(Syrovio.Dalieco.Backend.Properties.Resources.IDS_TabHeaderEula, eulaView, eulaViewModel);
+            gtcViewModel.AddTabItem(Syrovio.Dalieco.Properties.Resources.IDS_TabHeaderEula, eulaView, eulaViewModel);
 
             //TabView for ReleaseNotes
             try
@@ -93,7 +92,7 @@ namespace Syrovio.Dalieco.View
                 ReleaseNotes rView = new ReleaseNotes();
                 ReleaseNotesViewModel rViewModel = new ReleaseNotesViewModel();
                 rView.DataContext = rViewModel;
-                gtcViewModel.AddTabItem(Syrovio.Dalieco.Backend.Properties.Resources.IDS_TabHeaderReleaseNotes, rView, rViewModel);
+                gtcViewModel.AddTabItem(Syrovio.Dalieco.Properties.Resources.IDS_TabHeaderReleaseNotes, rView, rViewModel);
             }
             catch (Exception ex)
             {
