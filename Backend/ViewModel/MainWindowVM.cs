@@ -59,6 +59,7 @@ namespace Syrovio.Dalieco.Backend.ViewModel
             }
         }
 
+        // Kept apart from OnExit so that WPF is loaded only when the program really shuts down.
         private static void Shutdown()
         {
             Application.Current.Shutdown();
