@@ -508,9 +508,8 @@ namespace Canvas
                     return;
                 }
                 using (Image image = new Bitmap(Width, Height))
+                using (Graphics graphics = Graphics.FromImage(image))
                 {
-                    Graphics graphics = Graphics.FromImage(image);
-
                     Control parent = this.Parent;
                     Color BackColor = this.BackColor;
                     for (; parent != null && Color.Transparent == BackColor; BackColor = parent.BackColor, parent = parent.Parent)
@@ -591,7 +590,7 @@ namespace Canvas
             // We want to move the symbol to the last point in the path.
             if (p != null && p.Points != null && p.Points.Count != 0)
             {
-                var coord = (p.IsPointsRelative) ? Relative(p.Points.Last()) : p.Points.Last();
+                var coord = (p.IsPointsRelative) ? Relative(p.Points.Last()) : new PointF(p.Points.Last().X, Invert(p.Points.Last().Y));
                 PointF center = new PointF(coord.X + 1.0F, coord.Y - 11.0F);
                 g.DrawString("∞", drawFontInfinite, drawBrush, center);
             }
@@ -638,8 +637,10 @@ namespace Canvas
 
                                 case StringAlignment.Near:
                                     var rect = new RectangleF(new PointF(x, y), size);
-                                    g.FillRectangle(new SolidBrush(p.Color), rect);
+                                    using (SolidBrush background = new SolidBrush(p.Color))
+                                        g.FillRectangle(background, rect);
                                     g.DrawString(text, currentFont, brush, point, item.Value.Value);
+                                    brush.Dispose();
                                     continue;
                                 default:
                                     throw new ArgumentOutOfRangeException("format.Alignment");
@@ -670,9 +671,10 @@ namespace Canvas
 
                 // clip the drawing to the area of the coordinate system
 
-                graphics.Clip = new Region(
+                using (Region clip = new Region(
                     new RectangleF(Relative(new PointF(0, 0)),
-                    new SizeF(convBottomRight.X, convBottomRight.Y)));
+                    new SizeF(convBottomRight.X, convBottomRight.Y))))
+                    graphics.Clip = clip;
 
                 DrawLines(graphics, p);// connecting lines
                 //If user wants paint the points itself.
@@ -692,6 +694,7 @@ namespace Canvas
                 }
 
                 graphics.Clip = oldClip;
+                oldClip.Dispose();
                 // if this is an infinite graph requirement and canvas requires to paint infinite symbol
                 if (infinite && p.InfiniteSymbol)
                 {
@@ -725,7 +728,9 @@ namespace Canvas
                         using (LinearGradientBrush br = new LinearGradientBrush(points.First(), points.Last(), path.FillColor2, path.FillColor1))
                         {
                             ColorBlend blend = new ColorBlend();
-                            blend.Colors = path.Points.ConvertAll(item =>
+                            var orderedLocations = path.Points.ToList();
+                            orderedLocations.Sort((p1, p2) => p1.X.CompareTo(p2.X));
+                            blend.Colors = orderedLocations.ConvertAll(item =>
                                  {
                                      double cursor = (path.IsPointsRelative) ? item.Y / 100.0 : Math.Max((item.Y - CoordinateOffset) / height, 0);
                                      return Color.FromArgb(path.FillColor1.A,
@@ -733,8 +738,6 @@ namespace Canvas
                                      Convert.ToInt16(Math.Min(255, (path.FillColor1.G * cursor) + (path.FillColor2.G * (1 - cursor)))),
                                      Convert.ToInt16(Math.Min(255, (path.FillColor1.B * cursor) + (path.FillColor2.B * (1 - cursor)))));
                                  }).ToArray();
-                            var orderedLocations = path.Points.ToList();
-                            orderedLocations.Sort((p1, p2) => p1.X.CompareTo(p2.X));
                             float x = orderedLocations.First().X;
                             // turn into a value between 0...100
                             float width = orderedLocations.Last().X - x;
@@ -746,6 +749,7 @@ namespace Canvas
                             path3.AddLines(points);
                             path3.CloseFigure();
                             g.FillPath(br, path3);
+                            path3.Dispose();
                         }
                     }
                     else
@@ -771,6 +775,7 @@ namespace Canvas
                             path2.AddLines(points.ToArray());
                             path2.CloseFigure();
                             g.FillPath(br, path2);
+                            path2.Dispose();
                         }
                     }
                 }
@@ -809,7 +814,7 @@ namespace Canvas
                                     using (Font greek = new Font("Symbol", 8))
                                     {
                                         string greekLettersForConsts = "S";
-                                        g.DrawString(greekLettersForConsts, greek, Brushes.Black, sumPoint, format);
+                                        g.DrawString(greekLettersForConsts, greek, Brushes.Black, sumPoint, format2);
                                         PointF point2 = new PointF() { X = sumPoint.X + g.MeasureString(greekLettersForConsts, greek).Width, Y = sumPoint.Y };
                                         format2.Alignment = StringAlignment.Near;
                                         g.DrawString(sumString, drawFont, Brushes.Black, point2, format2);
@@ -832,6 +837,7 @@ namespace Canvas
                         myPen.CustomEndCap = lineArrow;
                         g.DrawLine(myPen, new PointF(CoordinateOffset, Invert(CoordinateOffset)), new PointF(CoordinateOffset, Invert(Height - CoordinateOffsetTop)));
                         g.DrawLine(myPen, new PointF(CoordinateOffset, Invert(CoordinateOffset)), new PointF(Width - CoordinateOffsetRight, Invert(CoordinateOffset)));
+                        lineArrow.Dispose();
                     }
                     //X axis label
                     PointF pos = new PointF(((Width - CoordinateOffset - CoordinateOffsetRight) / 2) + CoordinateOffset, (Invert(CoordinateOffset)) + offsetLabelX);
@@ -925,7 +931,7 @@ namespace Canvas
                         stringFormat.Alignment = item.Value.Informationformat.Alignment;
                         stringFormat.LineAlignment = item.Value.Informationformat.LineAlignment;
 
-                        if (item.Value.InformationPoint.X != 0 && item.Value.InformationPoint.Y != 0)
+                        if (item.Value.InformationPoint.X != 0 || item.Value.InformationPoint.Y != 0)
                         {
                             PointF coordinatesOfString = item.Value.InformationPoint;
                             coordinatesOfString.Y = -item.Value.InformationPoint.Y;
@@ -960,9 +966,9 @@ namespace Canvas
                     myRectangle.Width = p.DiameterPoints;
                     foreach (var point in p.Points.Take(infinite ? p.Points.Count - 1 : p.Points.Count))
                     {
-                        PointF converted = (p.IsPointsRelative) ? Relative(point) : point;
+                        PointF converted = (p.IsPointsRelative) ? Relative(point) : new PointF(point.X, Invert(point.Y));
                         myRectangle.X = Convert.ToInt16(converted.X) - p.DiameterPoints / 2;
-                        myRectangle.Y = -(Convert.ToInt16(converted.Y) + p.DiameterPoints / 2);
+                        myRectangle.Y = Convert.ToInt16(converted.Y) - p.DiameterPoints / 2;
                         graphics.DrawEllipse(myPen, myRectangle);
                     }
                 }
@@ -1008,9 +1014,10 @@ namespace Canvas
         /// <param name="disposing">Indicates external disposal..</param>
         protected override void Dispose(bool disposing)
         {
-            if (disposing && components != null)
+            if (disposing)
             {
-                components.Dispose();
+                if (components != null)
+                    components.Dispose();
                 drawBrush.Dispose();
                 drawFontInfinite.Dispose();
                 drawFont.Dispose();

@@ -76,9 +76,9 @@ namespace Canvas
                     set;
                 }
                 /// <summary>
-                /// Used only when both X and Y are nonzero; otherwise the text is drawn at the
-                /// entry's own point. It is absolute, with Y negated so that it counts upward from
-                /// the bottom edge.
+                /// Used unless both X and Y are zero; otherwise the text is drawn at the entry's
+                /// own point. It is absolute, with Y negated so that it counts upward from the
+                /// bottom edge.
                 /// </summary>
                 public PointF InformationPoint
                 {

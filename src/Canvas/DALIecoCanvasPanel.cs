@@ -161,9 +161,8 @@ public class DALIecoCanvasPanel : CanvasPanel
             // Drawing goes to an off-screen bitmap first, and the result is copied to the screen
             // in one call.
             using (Image image = new Bitmap (Width, Height))
+            using (Graphics g = Graphics.FromImage (image))
             {
-                Graphics g = Graphics.FromImage (image);
-
                 #region Draw Background
                 Control c = Parent;
                 Color backColour = BackColor;

@@ -1125,6 +1125,7 @@ namespace Syrovio.Dalieco.View
       Canvas.DALIecoCanvasPanel panel = (host.Child as Canvas.DALIecoCanvasPanel);
       var path = (host.Child as Canvas.DALIecoCanvasPanel)[name];
       path.IsPointsRelative = true;
+      path.Font?.Dispose();
       path.Font = new Font(panel.DrawFont.FontFamily, 7);
       path.Color = Color.FromArgb(50, 50, 50);
       path.InformationInverted = true;

@@ -990,6 +990,7 @@ namespace Syrovio.Dalieco.View
             var panel = host.Child as Syrovio.Dalieco.Canvas.DALIecoCanvasPanel;
             var path = (host.Child as Syrovio.Dalieco.Canvas.DALIecoCanvasPanel)[name];
             path.IsPointsRelative = true;
+            path.Font?.Dispose();
             path.Font = new System.Drawing.Font(panel.DrawFont.FontFamily, 7);
             path.Color = System.Drawing.Color.FromArgb(50, 50, 50);
             path.InformationInverted = true;
@@ -1183,10 +1184,10 @@ namespace Syrovio.Dalieco.View
                     }
                 }
             }
-            else if (IsStandBy2Available && IsStandBy2Infinite)
+            else if (IsStandBy2Valid)
             {
-                // Standby1 not available standby2 available && standby2 has no time
-                FillHeader(HeaderStandBy2, "STANDBY2", Resources.IDS_CanvasStandBy2, Positions.StartStandBy2, Positions.End);
+                // Standby1 not available, standby2 valid: without time it runs to the end
+                FillHeader(HeaderStandBy2, "STANDBY2", Resources.IDS_CanvasStandBy2, Positions.StartStandBy2, IsStandBy2Infinite ? Positions.End : Positions.StartFadeToOff);
             }
 
             panel[DALIecoCanvasPanel.HeaderEnd].PointsWithInformationFormated.Clear();
@@ -1212,9 +1213,9 @@ namespace Syrovio.Dalieco.View
                         headerText = standBy1TimeSpan.HasValue ? Resources.IDS_CanvasOff : Resources.IDS_CanvasStandBy1;
                     }
                 }
-                else if (!IsStandBy1Available)
+                else if (!IsStandBy1Available && !IsStandBy2Valid)
                 {
-                    // Standby1 not available
+                    // Standby1 not available, standby2 not valid
                     offsetStart = Positions.StartStandBy1;
                     headerText = Resources.IDS_CanvasOff;
                 }

@@ -15,6 +15,9 @@ namespace Syrovio.Dalieco.View
 
     public partial class AboutWindow : Window
     {
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
+
         public AboutWindow()
         {
             this.InitializeComponent();
@@ -28,8 +31,12 @@ namespace Syrovio.Dalieco.View
             //icon
             System.Drawing.Bitmap bitmap = Syrovio.Dalieco.Properties.Resources.Logo_DALIeco_48x48;
             // Window.Icon takes an ImageSource, so the embedded GDI bitmap is converted to a WPF
-            // bitmap source first.
-            ImageSource bitmap2 = Imaging.CreateBitmapSourceFromHBitmap(bitmap.GetHbitmap(),IntPtr.Zero,Int32Rect.Empty,BitmapSizeOptions.FromEmptyOptions());
+            // bitmap source first. The source holds its own copy, so the GDI handle and the
+            // bitmap are released right after.
+            IntPtr hBitmap = bitmap.GetHbitmap();
+            ImageSource bitmap2 = Imaging.CreateBitmapSourceFromHBitmap(hBitmap,IntPtr.Zero,Int32Rect.Empty,BitmapSizeOptions.FromEmptyOptions());
+            DeleteObject(hBitmap);
+            bitmap.Dispose();
             this.Icon = bitmap2;
 
             //TabView for SoftwareInformation

@@ -91,6 +91,44 @@ namespace Dalieco.Tests
         }
 
         [Fact]
+        public void MarkersSitOnTheirRelativePoints()
+        {
+            var panel = new Panel();
+            panel["Ch1"] = new Path(new List<PointF> { new PointF(25, 50), new PointF(75, 50) }, "Ch1", true)
+            {
+                Color = Line,
+                Diameter = 2,
+                PaintPoints = true,
+                ColorPoints = Color.FromArgb(255, Color.Red),
+                DiameterPoints = 10,
+            };
+            using (Bitmap bitmap = panel.Render())
+            {
+                Point marker = panel.At(25, 50);
+                Assert.True(Count(bitmap, new Rectangle(marker.X - 7, marker.Y - 7, 14, 14), c => Same(Color.FromArgb(255, Color.Red), c)) > 0);
+            }
+        }
+
+        [Fact]
+        public void ShadingFollowsEachPointsHeightAlongX()
+        {
+            var panel = new Panel();
+            // Not in ascending X: the point at X 20 is half high, the one at X 80 full high.
+            panel["Ch1"] = new Path(new List<PointF> { new PointF(0, 0), new PointF(80, 100), new PointF(20, 50), new PointF(100, 0) }, "Ch1", true)
+            {
+                Color = Line,
+                FillPolygon = true,
+                FillColor1 = Color.FromArgb(255, Color.Red),
+                FillColor2 = Color.FromArgb(255, Color.Blue),
+            };
+            using (Bitmap bitmap = panel.Render())
+            {
+                Assert.InRange(Pixel(bitmap, panel.At(25, 10)).R, 100, 180);
+                Assert.InRange(Pixel(bitmap, panel.At(75, 5)).R, 220, 255);
+            }
+        }
+
+        [Fact]
         public void BelowTheMinimumSizeOnlyTheCoordinateSystemIsDrawn()
         {
             var panel = new Panel { Size = new Size(456, 120) };
