@@ -23,10 +23,10 @@ namespace Canvas
 
         private float offsetSelectionImage = 35;
 
-        private float offsetTop = 70;
-        private float? coordinateOffsetTop = null;
+        private float coordinateOffsetTop = 70;
+        private float? offsetTop = null;
 
-        private float offsetLabelX = 18;
+        private float offsetLabelAxisX = 18;
         private float offsetLabelAxisY = 0;
 
         private bool sumSign = true;
@@ -55,7 +55,7 @@ namespace Canvas
 
         private string labelAxisY = string.Empty;
 
-        private float height;
+        private float realHeight;
 
         private PointF selectedPoint;
 
@@ -269,12 +269,12 @@ namespace Canvas
         {
             get
             {
-                return offsetTop;
+                return coordinateOffsetTop;
             }
 
             set
             {
-                offsetTop = value;
+                coordinateOffsetTop = value;
             }
         }
 
@@ -282,11 +282,11 @@ namespace Canvas
         {
             get
             {
-                return coordinateOffsetTop ?? 0;
+                return offsetTop ?? 0;
             }
             set
             {
-                coordinateOffsetTop = value;
+                offsetTop = value;
             }
         }
 
@@ -307,12 +307,12 @@ namespace Canvas
         {
             get
             {
-                return height;
+                return realHeight;
             }
 
             set
             {
-                height = value;
+                realHeight = value;
             }
         }
 
@@ -333,12 +333,12 @@ namespace Canvas
         {
             get
             {
-                return offsetLabelX;
+                return offsetLabelAxisX;
             }
 
             set
             {
-                offsetLabelX = value;
+                offsetLabelAxisX = value;
             }
         }
 
@@ -519,7 +519,7 @@ namespace Canvas
 
                     graphics.TranslateTransform(0.0F, Height);
 
-                    height = Height - offsetTop - offset;
+                    realHeight = Height - coordinateOffsetTop - offset;
                     DrawCoordinateSystem(graphics);
 
                     if (Height > canvasMinHeight && Width > canvasMinWidth)
@@ -732,7 +732,7 @@ namespace Canvas
                             orderedLocations.Sort((p1, p2) => p1.X.CompareTo(p2.X));
                             blend.Colors = orderedLocations.ConvertAll(item =>
                                  {
-                                     double cursor = (path.IsPointsRelative) ? item.Y / 100.0 : Math.Max((item.Y - CoordinateOffset) / height, 0);
+                                     double cursor = (path.IsPointsRelative) ? item.Y / 100.0 : Math.Max((item.Y - CoordinateOffset) / realHeight, 0);
                                      return Color.FromArgb(path.FillColor1.A,
                                      Convert.ToInt16(Math.Min(255, (path.FillColor1.R * cursor) + (path.FillColor2.R * (1 - cursor)))),
                                      Convert.ToInt16(Math.Min(255, (path.FillColor1.G * cursor) + (path.FillColor2.G * (1 - cursor)))),
@@ -756,7 +756,7 @@ namespace Canvas
                     {
                         var orderedLocations = path.Points.ToList();
                         orderedLocations.Sort((p1, p2) => p1.Y.CompareTo(p2.Y));
-                        double cursor1 = (path.IsPointsRelative) ? ((orderedLocations.Last().Y) / 100.0) : Math.Max((orderedLocations.Last().Y - CoordinateOffset) / height, 0);
+                        double cursor1 = (path.IsPointsRelative) ? ((orderedLocations.Last().Y) / 100.0) : Math.Max((orderedLocations.Last().Y - CoordinateOffset) / realHeight, 0);
                         orderedLocations = points.ToList();
                         orderedLocations.Sort((p1, p2) => p1.Y.CompareTo(p2.Y));
                         Color coordinatesOfColor1 = Color.FromArgb(path.FillColor1.A,
@@ -840,7 +840,7 @@ namespace Canvas
                         lineArrow.Dispose();
                     }
                     //X axis label
-                    PointF pos = new PointF(((Width - CoordinateOffset - CoordinateOffsetRight) / 2) + CoordinateOffset, (Invert(CoordinateOffset)) + offsetLabelX);
+                    PointF pos = new PointF(((Width - CoordinateOffset - CoordinateOffsetRight) / 2) + CoordinateOffset, (Invert(CoordinateOffset)) + offsetLabelAxisX);
                     g.DrawString(labelAxisX, drawFont, drawBrush, pos, format);
                     //YAxis label
 
