@@ -490,9 +490,9 @@ namespace Canvas
         #endregion
 
         #region Basic functions
-        protected static float Invert(float digit)
+        protected static float Invert(float value)
         {
-            return -digit;
+            return -value;
         }
         #endregion
 
@@ -511,10 +511,10 @@ namespace Canvas
                 using (Graphics graphics = Graphics.FromImage(image))
                 {
                     Control parent = this.Parent;
-                    Color BackColor = this.BackColor;
-                    for (; parent != null && Color.Transparent == BackColor; BackColor = parent.BackColor, parent = parent.Parent)
+                    Color backColor = this.BackColor;
+                    for (; parent != null && Color.Transparent == backColor; backColor = parent.BackColor, parent = parent.Parent)
                         ;
-                    using (SolidBrush bgBrush = new SolidBrush(BackColor))
+                    using (SolidBrush bgBrush = new SolidBrush(backColor))
                         graphics.FillRectangle(bgBrush, 0, 0, Width, Height);
 
                     graphics.TranslateTransform(0.0F, Height);
@@ -559,24 +559,24 @@ namespace Canvas
         /// <param name="p">Path to make extra line.</param>
         protected void DrawVerticalLines(Graphics graphics, Path p)
         {
-            SmoothingMode currentSmoothModel = graphics.SmoothingMode;
+            SmoothingMode currentSmoothingMode = graphics.SmoothingMode;
             graphics.SmoothingMode = SmoothingMode.Default;
             using (Pen myPen = new Pen(p.ColorVerticalLines, 1))
             {
                 try
                 {
-                    float newscale = ((OffsetTop - CapsDiameter) / (Height - CoordinateOffset - TotalOffsetTop)) * 100.0F;
+                    float topOffsetPercent = ((OffsetTop - CapsDiameter) / (Height - CoordinateOffset - TotalOffsetTop)) * 100.0F;
                     foreach (var item in p.Points.Skip(p.FirstVerticalLine ? 0 : 1))
                     {
                         myPen.DashStyle = DashStyle.DashDotDot;
                         var bottom = p.IsPointsRelative ? Relative(new PointF(item.X, 0)) : new PointF(item.X, Invert(CoordinateOffset));
-                        var top = p.IsPointsRelative ? Relative(new PointF(item.X, 100 + newscale)) : new PointF(item.X, Invert(Height - CoordinateOffset));
+                        var top = p.IsPointsRelative ? Relative(new PointF(item.X, 100 + topOffsetPercent)) : new PointF(item.X, Invert(Height - CoordinateOffset));
                         graphics.DrawLine(myPen, bottom, top);
                     }
                 }
                 catch { }
             }
-            graphics.SmoothingMode = currentSmoothModel;
+            graphics.SmoothingMode = currentSmoothingMode;
         }
 
         /// <summary>
@@ -660,7 +660,7 @@ namespace Canvas
         /// <param name="p">Path to be drawed with its styles.</param>
         protected void DrawPath(Graphics graphics, Path p)
         {
-            SmoothingMode currentSmoothModel = graphics.SmoothingMode;
+            SmoothingMode currentSmoothingMode = graphics.SmoothingMode;
             graphics.SmoothingMode = SmoothingMode.AntiAlias;
             if (p.Points != null && p.Points.Count > 1)
             {
@@ -708,7 +708,7 @@ namespace Canvas
             // icon painting in a list of points and offset (in relative points)
             if (p.ListOfIconsAtPoints != null)
                 DrawIcons(graphics, p);
-            graphics.SmoothingMode = currentSmoothModel;
+            graphics.SmoothingMode = currentSmoothingMode;
         }
 
         /// <summary>
@@ -743,13 +743,13 @@ namespace Canvas
                             float width = orderedLocations.Last().X - x;
                             blend.Positions = orderedLocations.ConvertAll(item => (item.X - x) / (width / 100.0F) / 100.0F).ToArray();
                             br.InterpolationColors = blend;
-                            GraphicsPath path3 = new System.Drawing.Drawing2D.GraphicsPath();
+                            GraphicsPath fillPath = new GraphicsPath();
                             //translate the points again to fit into the new cooridnate system
                             points = points.ToList().ConvertAll(item => new PointF(item.X + path.FixedOffset.X, item.Y - path.FixedOffset.Y)).ToArray();
-                            path3.AddLines(points);
-                            path3.CloseFigure();
-                            g.FillPath(br, path3);
-                            path3.Dispose();
+                            fillPath.AddLines(points);
+                            fillPath.CloseFigure();
+                            g.FillPath(br, fillPath);
+                            fillPath.Dispose();
                         }
                     }
                     else
@@ -759,7 +759,7 @@ namespace Canvas
                         double cursor1 = (path.IsPointsRelative) ? ((orderedLocations.Last().Y) / 100.0) : Math.Max((orderedLocations.Last().Y - CoordinateOffset) / realHeight, 0);
                         orderedLocations = points.ToList();
                         orderedLocations.Sort((p1, p2) => p1.Y.CompareTo(p2.Y));
-                        Color coordinatesOfColor1 = Color.FromArgb(path.FillColor1.A,
+                        Color topColor = Color.FromArgb(path.FillColor1.A,
                                                              Convert.ToInt16(Math.Min(255, (path.FillColor1.R * cursor1) + (path.FillColor2.R * (1 - cursor1)))),
                                                              Convert.ToInt16(Math.Min(255, (path.FillColor1.G * cursor1) + (path.FillColor2.G * (1 - cursor1)))),
                                                              Convert.ToInt16(Math.Min(255, (path.FillColor1.B * cursor1) + (path.FillColor2.B * (1 - cursor1)))));
@@ -767,15 +767,15 @@ namespace Canvas
                         PointF end = orderedLocations.First();
                         float endX = end.X;
                         end = orderedLocations.Last();
-                        using (LinearGradientBrush br = new LinearGradientBrush(start, new PointF(endX, end.Y), coordinatesOfColor1, path.FillColor2))
+                        using (LinearGradientBrush br = new LinearGradientBrush(start, new PointF(endX, end.Y), topColor, path.FillColor2))
                         {
-                            GraphicsPath path2 = new System.Drawing.Drawing2D.GraphicsPath();
+                            GraphicsPath fillPath = new GraphicsPath();
                             points = points.ToList().ConvertAll(item => new PointF(item.X + path.FixedOffset.X, item.Y - path.FixedOffset.Y)
                             ).ToArray();
-                            path2.AddLines(points.ToArray());
-                            path2.CloseFigure();
-                            g.FillPath(br, path2);
-                            path2.Dispose();
+                            fillPath.AddLines(points.ToArray());
+                            fillPath.CloseFigure();
+                            g.FillPath(br, fillPath);
+                            fillPath.Dispose();
                         }
                     }
                 }
@@ -789,7 +789,7 @@ namespace Canvas
         /// <param name="g">Graphics to be drawn in.</param>
         protected void DrawCoordinateSystem(Graphics g)
         {
-            SmoothingMode currentSmoothModel = g.SmoothingMode;
+            SmoothingMode currentSmoothingMode = g.SmoothingMode;
             g.SmoothingMode = SmoothingMode.AntiAlias;
             using (SolidBrush drawBrush = new SolidBrush(Color.Black))
             using (StringFormat format = new StringFormat())
@@ -806,23 +806,23 @@ namespace Canvas
                         }
                         if (!infinite && PointF.Empty != sumPoint && sumString != string.Empty)
                         {
-                            using (StringFormat format2 = new StringFormat())
+                            using (StringFormat sumFormat = new StringFormat())
                             {
-                                format2.Alignment = StringAlignment.Near;
+                                sumFormat.Alignment = StringAlignment.Near;
                                 if (sumSign)
                                 {
                                     using (Font greek = new Font("Symbol", 8))
                                     {
-                                        string greekLettersForConsts = "S";
-                                        g.DrawString(greekLettersForConsts, greek, Brushes.Black, sumPoint, format2);
-                                        PointF point2 = new PointF() { X = sumPoint.X + g.MeasureString(greekLettersForConsts, greek).Width, Y = sumPoint.Y };
-                                        format2.Alignment = StringAlignment.Near;
-                                        g.DrawString(sumString, drawFont, Brushes.Black, point2, format2);
+                                        string sigma = "S";
+                                        g.DrawString(sigma, greek, Brushes.Black, sumPoint, sumFormat);
+                                        PointF sumTextPoint = new PointF() { X = sumPoint.X + g.MeasureString(sigma, greek).Width, Y = sumPoint.Y };
+                                        sumFormat.Alignment = StringAlignment.Near;
+                                        g.DrawString(sumString, drawFont, Brushes.Black, sumTextPoint, sumFormat);
                                     }
                                 }
                                 else
                                 {
-                                    g.DrawString(sumString, drawFont, Brushes.Black, sumPoint, format2);
+                                    g.DrawString(sumString, drawFont, Brushes.Black, sumPoint, sumFormat);
                                 }
                             }
                         }
@@ -853,7 +853,7 @@ namespace Canvas
                     g.DrawString(labelAxisY, drawFont, drawBrush, pos, format);
                     g.RotateTransform(-degs);
                 }
-                g.SmoothingMode = currentSmoothModel;
+                g.SmoothingMode = currentSmoothingMode;
             }
         }
 
