@@ -941,23 +941,21 @@ namespace Syrovio.Dalieco.View
       // The light icons sit left of the y axis at 100 and at 0. They are scaled to two thirds of
       // CoordinateOffset and centred in that margin. With 40, the width is 26.67 and the x offset
       // is -26.67 - 6.67 = -33.33.
-      var height1 = Dalieco.Properties.Resources.LightOn.Height;
-      var width1 = Dalieco.Properties.Resources.LightOn.Width;
-      var newWidth1 = panel.CoordinateOffset * 2 / 3;
-      var newHeight1 = height1 / (width1 / newWidth1);
-      panel.ListOfIconsAtPoints.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(Dalieco.Properties.Resources.LightOn, new KeyValuePair<RectangleF, PointF>(new RectangleF(0, MaxPercent, newWidth1, newHeight1), new PointF(-newWidth1 - ((panel.CoordinateOffset - newWidth1) / 2), newHeight1))));
-      var height2 = Dalieco.Properties.Resources.LightOff.Height;
-      var width2 = Dalieco.Properties.Resources.LightOff.Width;
-      var newWidth2 = panel.CoordinateOffset * 2 / 3;
-      var newHeight2 = height2 / (width2 / newWidth2);
-      panel.ListOfIconsAtPoints.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(Dalieco.Properties.Resources.LightOff, new KeyValuePair<RectangleF, PointF>(new RectangleF(0, 0, newWidth2, newHeight2), new PointF(-newWidth2 - ((panel.CoordinateOffset - newWidth2) / 2), newHeight2))));
+      var lightOnHeight = Dalieco.Properties.Resources.LightOn.Height;
+      var lightOnWidth = Dalieco.Properties.Resources.LightOn.Width;
+      var lightOnDrawnWidth = panel.CoordinateOffset * 2 / 3;
+      var lightOnDrawnHeight = lightOnHeight / (lightOnWidth / lightOnDrawnWidth);
+      panel.ListOfIconsAtPoints.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(Dalieco.Properties.Resources.LightOn, new KeyValuePair<RectangleF, PointF>(new RectangleF(0, MaxPercent, lightOnDrawnWidth, lightOnDrawnHeight), new PointF(-lightOnDrawnWidth - ((panel.CoordinateOffset - lightOnDrawnWidth) / 2), lightOnDrawnHeight))));
+      var lightOffHeight = Dalieco.Properties.Resources.LightOff.Height;
+      var lightOffWidth = Dalieco.Properties.Resources.LightOff.Width;
+      var lightOffDrawnWidth = panel.CoordinateOffset * 2 / 3;
+      var lightOffDrawnHeight = lightOffHeight / (lightOffWidth / lightOffDrawnWidth);
+      panel.ListOfIconsAtPoints.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(Dalieco.Properties.Resources.LightOff, new KeyValuePair<RectangleF, PointF>(new RectangleF(0, 0, lightOffDrawnWidth, lightOffDrawnHeight), new PointF(-lightOffDrawnWidth - ((panel.CoordinateOffset - lightOffDrawnWidth) / 2), lightOffDrawnHeight))));
       // The legend icon is drawn at 65 percent of its resource size at the top right. Its right
       // edge ends CoordinateOffsetRight past the end of the axis.
-      var height5 = Dalieco.Properties.Resources.Legend.Height * 0.65f;
-      var width5 = Dalieco.Properties.Resources.Legend.Width * 0.65f;
-      var newWidth5 = width5;
-      var newHeight5 = height5;
-      panel.ListOfIconsAtPoints.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(Dalieco.Properties.Resources.Legend, new KeyValuePair<RectangleF, PointF>(new RectangleF(MaxPercent, MaxPercent, newWidth5, newHeight5), new PointF(panel.CoordinateOffsetRight - newWidth5, 0))));
+      var legendHeight = Dalieco.Properties.Resources.Legend.Height * 0.65f;
+      var legendWidth = Dalieco.Properties.Resources.Legend.Width * 0.65f;
+      panel.ListOfIconsAtPoints.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(Dalieco.Properties.Resources.Legend, new KeyValuePair<RectangleF, PointF>(new RectangleF(MaxPercent, MaxPercent, legendWidth, legendHeight), new PointF(panel.CoordinateOffsetRight - legendWidth, 0))));
 
       panel.Show();
     }
@@ -1099,12 +1097,11 @@ namespace Syrovio.Dalieco.View
 
         (host.Child as Canvas.DALIecoCanvasPanel).Invalidate();
       }
-      catch (Exception ex)
+      catch (Exception)
       {
         // Any exception ends the rebuild here without Invalidate. This includes
         // IndexOutOfRangeException from Position or from an unhandled mode in PrepareXLegend.
         // Parts already rebuilt stay in the paths.
-        string e = ex.Message;
       }
     }
 
@@ -1123,7 +1120,7 @@ namespace Syrovio.Dalieco.View
       // Points use the Position scale on x and the level in percent on y, with MaxPercent as the
       // top.
       Canvas.DALIecoCanvasPanel panel = (host.Child as Canvas.DALIecoCanvasPanel);
-      var path = (host.Child as Canvas.DALIecoCanvasPanel)[name];
+      var path = panel[name];
       path.IsPointsRelative = true;
       path.Font?.Dispose();
       path.Font = new Font(panel.DrawFont.FontFamily, 7);
@@ -1201,13 +1198,13 @@ namespace Syrovio.Dalieco.View
         // The icons shrink to two thirds of their resource size. The offsets of 3 keep a gap
         // between them and the line.
         var width = resourceIcon.Width * 2f / 3f;
-        var newHeight1 = resourceIcon.Height * 2f / 3f;
-        path.ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(resourceIcon, new KeyValuePair<RectangleF, PointF>(new RectangleF(startPosInText, onLevel, width, newHeight1), new PointF(-width / 2, (float)(newHeight1 + 3)))));
+        var height = resourceIcon.Height * 2f / 3f;
+        path.ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(resourceIcon, new KeyValuePair<RectangleF, PointF>(new RectangleF(startPosInText, onLevel, width, height), new PointF(-width / 2, height + 3))));
 
         resourceIcon = Dalieco.Properties.Resources.LightRegulationDown;
         width = resourceIcon.Width * 2f / 3f;
-        newHeight1 = resourceIcon.Height * 2f / 3f;
-        path.ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(resourceIcon, new KeyValuePair<RectangleF, PointF>(new RectangleF(startPosInText, onLevel, width, newHeight1), new PointF(-width / 2, -3))));
+        height = resourceIcon.Height * 2f / 3f;
+        path.ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(resourceIcon, new KeyValuePair<RectangleF, PointF>(new RectangleF(startPosInText, onLevel, width, height), new PointF(-width / 2, -3))));
       }
     }
 
@@ -1550,21 +1547,21 @@ namespace Syrovio.Dalieco.View
       // Start-Value
       if (offLevelValueCh2 >= MinDisplayLevel)
       {
-        float offLevelCtValCht = offLevelValueCh2;
-        float offLevelCh2ctCht = offLevelCh2;
+        float startValueCh2 = offLevelValueCh2;
+        float startLevelCh2 = offLevelCh2;
         // When a standby is endless, channel 2's start label follows that standby. A regulated
         // channel 2 shows the offset instead of a level.
         if (IsStandBy1Ch1Available && IsStandBy1Infinite)
         {
-          offLevelCtValCht = IsLightRegulatedCh2 ? offsetCh2 : standBy1LevelCh2;
-          offLevelCh2ctCht = standBy1LevelCh2;
+          startValueCh2 = IsLightRegulatedCh2 ? offsetCh2 : standBy1LevelCh2;
+          startLevelCh2 = standBy1LevelCh2;
         }
         else if (IsStandBy2Ch1Available && IsStandBy2Infinite)
         {
-          offLevelCtValCht = IsLightRegulatedCh2 ? offsetCh2 : standBy2LevelCh2;
-          offLevelCh2ctCht = standBy2LevelCh2;
+          startValueCh2 = IsLightRegulatedCh2 ? offsetCh2 : standBy2LevelCh2;
+          startLevelCh2 = standBy2LevelCh2;
         }
-        FillValue(LevelCh2, "STARTCh2", Positions.Zero, Positions.StartFadeToOn, offLevelCtValCht, offLevelCh2ctCht, IsLightRegulatedCh2, null, false);
+        FillValue(LevelCh2, "STARTCh2", Positions.Zero, Positions.StartFadeToOn, startValueCh2, startLevelCh2, IsLightRegulatedCh2, null, false);
       }
 
       // On-Value
@@ -1624,8 +1621,8 @@ namespace Syrovio.Dalieco.View
 
     /// <summary>
     /// Rebuilds the icons and time texts under the x axis. Most icons are scaled so their drawn
-    /// height is newWidth1 with the aspect ratio kept. The RectangleF therefore takes newHeight1 as
-    /// its width and newWidth1 as its height. For example, with CoordinateOffset 40 the height is
+    /// height is fixedSide with the aspect ratio kept. The RectangleF therefore takes scaledSide as
+    /// its width and fixedSide as its height. For example, with CoordinateOffset 40 the height is
     /// 26.67 and a 32 by 32 icon becomes 26.67 square. offsetHeight, (40 - 26.67) / 2 = 6.67,
     /// centres it in the bottom margin.
     /// </summary>
@@ -1636,10 +1633,10 @@ namespace Syrovio.Dalieco.View
       // Time
       Icon resourceIcon;
       var startPosInText = Position(Positions.StartFadeToOn);
-      var newWidth4 = panel.CoordinateOffset * 2f / 3f;
-      var offsetHeight = (panel.CoordinateOffset - newWidth4) / 2;
-      float newWidth1 = newWidth4;
-      float newHeight1 = 0f;
+      var largeIconSide = panel.CoordinateOffset * 2f / 3f;
+      var offsetHeight = (panel.CoordinateOffset - largeIconSide) / 2;
+      float fixedSide = largeIconSide;
+      float scaledSide = 0f;
       panel[XLegendName].ListOfIconsAtPointsWithOffset.Clear();
       panel[XLegendName].PointsWithInformationFormated.Clear();
       // Automatic motion detection shows the auto icon at the start of the fade to on. Any other
@@ -1653,10 +1650,10 @@ namespace Syrovio.Dalieco.View
         resourceIcon = Syrovio.Dalieco.Properties.Resources.ManualOn;
       }
 
-      newWidth1 = newWidth4;
+      fixedSide = largeIconSide;
 
-      newHeight1 = resourceIcon.Width / (resourceIcon.Height / newWidth1);
-      panel[XLegendName].ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(resourceIcon, new KeyValuePair<RectangleF, PointF>(new RectangleF(startPosInText, 0, newHeight1, newWidth1), new PointF(-newHeight1 / 2, -offsetHeight))));
+      scaledSide = resourceIcon.Width / (resourceIcon.Height / fixedSide);
+      panel[XLegendName].ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(resourceIcon, new KeyValuePair<RectangleF, PointF>(new RectangleF(startPosInText, 0, scaledSide, fixedSide), new PointF(-scaledSide / 2, -offsetHeight))));
 
       // ClockIcon
       if (!isTimerRunning)
@@ -1677,11 +1674,11 @@ namespace Syrovio.Dalieco.View
           {
             startPosInText = Position(Positions.StartFadeToStandBy1);
 
-            newWidth1 = newWidth4;
-            newHeight1 = resourceIcon.Width / (resourceIcon.Height / newWidth1);
-            offsetHeight = (panel.CoordinateOffset - newWidth1) / 2;
+            fixedSide = largeIconSide;
+            scaledSide = resourceIcon.Width / (resourceIcon.Height / fixedSide);
+            offsetHeight = (panel.CoordinateOffset - fixedSide) / 2;
 
-            panel[XLegendName].ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(resourceIcon, new KeyValuePair<RectangleF, PointF>(new RectangleF(startPosInText, 0, newHeight1, newWidth1), new PointF(-newHeight1 / 2, -offsetHeight))));
+            panel[XLegendName].ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(resourceIcon, new KeyValuePair<RectangleF, PointF>(new RectangleF(startPosInText, 0, scaledSide, fixedSide), new PointF(-scaledSide / 2, -offsetHeight))));
           }
           break;
 
@@ -1692,17 +1689,17 @@ namespace Syrovio.Dalieco.View
             startPosInText = Position(Positions.StartOn);
             resourceIcon = Syrovio.Dalieco.Properties.Resources.Clock;
 
-            newWidth1 = panel.CoordinateOffset / 3;
-            newHeight1 = resourceIcon.Width / (resourceIcon.Height / newWidth1);
-            offsetHeight = (panel.CoordinateOffset - newWidth1) / 2;
+            fixedSide = panel.CoordinateOffset / 3;
+            scaledSide = resourceIcon.Width / (resourceIcon.Height / fixedSide);
+            offsetHeight = (panel.CoordinateOffset - fixedSide) / 2;
 
-            panel[XLegendName].ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(resourceIcon, new KeyValuePair<RectangleF, PointF>(new RectangleF(startPosInText, 0, newHeight1, newWidth1), new PointF(0, -offsetHeight))));
+            panel[XLegendName].ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(resourceIcon, new KeyValuePair<RectangleF, PointF>(new RectangleF(startPosInText, 0, scaledSide, fixedSide), new PointF(0, -offsetHeight))));
             StringFormat format = new StringFormat();
             format.LineAlignment = StringAlignment.Center;
             format.Alignment = StringAlignment.Near;
             // Nullable TimeSpan gives an empty string for null. An endless delay (byte 180 or
             // more) therefore shows no time text.
-            panel[XLegendName].PointsWithInformationFormated.Add("ONTIME", new KeyValuePair<KeyValuePair<PointF, PointF>, KeyValuePair<string, StringFormat>>(new KeyValuePair<PointF, PointF>(new PointF(startPosInText, 0), new PointF(newHeight1 + OffsetTimeToClock, panel.CoordinateOffset / 2)), new KeyValuePair<string, StringFormat>(switchOffDelayTimeSpan.ToString(), format)));
+            panel[XLegendName].PointsWithInformationFormated.Add("ONTIME", new KeyValuePair<KeyValuePair<PointF, PointF>, KeyValuePair<string, StringFormat>>(new KeyValuePair<PointF, PointF>(new PointF(startPosInText, 0), new PointF(scaledSide + OffsetTimeToClock, panel.CoordinateOffset / 2)), new KeyValuePair<string, StringFormat>(switchOffDelayTimeSpan.ToString(), format)));
           }
           break;
 
@@ -1715,29 +1712,29 @@ namespace Syrovio.Dalieco.View
       else
       {
         startPosInText = Position(Positions.StartSwitchOffDelay);
-        // newWidth2 holds the drawn width of the start icon. It shifts the clock and its text to
-        // the right of the auto-off icon.
-        var newWidth2 = newHeight1;
+        // startIconWidth holds the drawn width of the start icon. It shifts the clock and its text
+        // to the right of the auto-off icon.
+        var startIconWidth = scaledSide;
         resourceIcon = Syrovio.Dalieco.Properties.Resources.AutoOff;
 
-        newWidth1 = panel.CoordinateOffset * 2 / 3;
-        newHeight1 = resourceIcon.Width / (resourceIcon.Height / newWidth1);
-        offsetHeight = (panel.CoordinateOffset - newWidth1) / 2;
+        fixedSide = panel.CoordinateOffset * 2 / 3;
+        scaledSide = resourceIcon.Width / (resourceIcon.Height / fixedSide);
+        offsetHeight = (panel.CoordinateOffset - fixedSide) / 2;
 
-        panel[XLegendName].ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(resourceIcon, new KeyValuePair<RectangleF, PointF>(new RectangleF(startPosInText, 0, newHeight1, newWidth1), new PointF(-newHeight1 / 2, -offsetHeight))));
+        panel[XLegendName].ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(resourceIcon, new KeyValuePair<RectangleF, PointF>(new RectangleF(startPosInText, 0, scaledSide, fixedSide), new PointF(-scaledSide / 2, -offsetHeight))));
 
         resourceIcon = Syrovio.Dalieco.Properties.Resources.Clock;
-        newWidth1 = panel.CoordinateOffset / 3;
+        fixedSide = panel.CoordinateOffset / 3;
         // This clock is scaled by width instead: its drawn width is CoordinateOffset / 3 and its
         // height follows the aspect ratio.
-        newHeight1 = resourceIcon.Height / (resourceIcon.Width / newWidth1);
-        offsetHeight = (panel.CoordinateOffset - newHeight1) / 2;
+        scaledSide = resourceIcon.Height / (resourceIcon.Width / fixedSide);
+        offsetHeight = (panel.CoordinateOffset - scaledSide) / 2;
 
-        panel[XLegendName].ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(resourceIcon, new KeyValuePair<RectangleF, PointF>(new RectangleF(startPosInText, 0, newWidth1, newHeight1), new PointF(-newWidth1 / 2 + newWidth2, -offsetHeight))));
+        panel[XLegendName].ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(resourceIcon, new KeyValuePair<RectangleF, PointF>(new RectangleF(startPosInText, 0, fixedSide, scaledSide), new PointF(-fixedSide / 2 + startIconWidth, -offsetHeight))));
         StringFormat format = new StringFormat();
         format.LineAlignment = StringAlignment.Center;
         format.Alignment = StringAlignment.Near;
-        panel[XLegendName].PointsWithInformationFormated.Add("ONTIME", new KeyValuePair<KeyValuePair<PointF, PointF>, KeyValuePair<string, StringFormat>>(new KeyValuePair<PointF, PointF>(new PointF(startPosInText, 0), new PointF(newWidth2 + newWidth1 / 2 + OffsetTimeToClock, panel.CoordinateOffset / 2)), new KeyValuePair<string, StringFormat>(switchOffDelayTimeSpan.ToString(), format)));
+        panel[XLegendName].PointsWithInformationFormated.Add("ONTIME", new KeyValuePair<KeyValuePair<PointF, PointF>, KeyValuePair<string, StringFormat>>(new KeyValuePair<PointF, PointF>(new PointF(startPosInText, 0), new PointF(startIconWidth + fixedSide / 2 + OffsetTimeToClock, panel.CoordinateOffset / 2)), new KeyValuePair<string, StringFormat>(switchOffDelayTimeSpan.ToString(), format)));
       }
 
       if (isTimerRunning)
@@ -1752,15 +1749,15 @@ namespace Syrovio.Dalieco.View
             startPosInText = Position(Positions.StartStandBy1);
             resourceIcon = Syrovio.Dalieco.Properties.Resources.Clock;
 
-            newWidth1 = panel.CoordinateOffset / 3;
-            newHeight1 = resourceIcon.Width / (resourceIcon.Height / newWidth1);
-            offsetHeight = (panel.CoordinateOffset - newWidth1) / 2;
+            fixedSide = panel.CoordinateOffset / 3;
+            scaledSide = resourceIcon.Width / (resourceIcon.Height / fixedSide);
+            offsetHeight = (panel.CoordinateOffset - fixedSide) / 2;
 
-            panel[XLegendName].ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(resourceIcon, new KeyValuePair<RectangleF, PointF>(new RectangleF(startPosInText, 0, newHeight1, newWidth1), new PointF(0, -offsetHeight))));
+            panel[XLegendName].ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(resourceIcon, new KeyValuePair<RectangleF, PointF>(new RectangleF(startPosInText, 0, scaledSide, fixedSide), new PointF(0, -offsetHeight))));
             StringFormat format = new StringFormat();
             format.LineAlignment = StringAlignment.Center;
             format.Alignment = StringAlignment.Near;
-            panel[XLegendName].PointsWithInformationFormated.Add("STANDBY1TIME", new KeyValuePair<KeyValuePair<PointF, PointF>, KeyValuePair<string, StringFormat>>(new KeyValuePair<PointF, PointF>(new PointF(startPosInText, 0), new PointF(newHeight1 + OffsetTimeToClock, panel.CoordinateOffset / 2)), new KeyValuePair<string, StringFormat>(standBy1TimeSpan.ToString(), format)));
+            panel[XLegendName].PointsWithInformationFormated.Add("STANDBY1TIME", new KeyValuePair<KeyValuePair<PointF, PointF>, KeyValuePair<string, StringFormat>>(new KeyValuePair<PointF, PointF>(new PointF(startPosInText, 0), new PointF(scaledSide + OffsetTimeToClock, panel.CoordinateOffset / 2)), new KeyValuePair<string, StringFormat>(standBy1TimeSpan.ToString(), format)));
 
             if (IsStandBy2Available)
             {
@@ -1769,15 +1766,15 @@ namespace Syrovio.Dalieco.View
                 startPosInText = Position(Positions.StartStandBy2);
                 resourceIcon = Syrovio.Dalieco.Properties.Resources.Clock;
 
-                newWidth1 = panel.CoordinateOffset / 3;
-                newHeight1 = resourceIcon.Width / (resourceIcon.Height / newWidth1);
-                offsetHeight = (panel.CoordinateOffset - newWidth1) / 2;
+                fixedSide = panel.CoordinateOffset / 3;
+                scaledSide = resourceIcon.Width / (resourceIcon.Height / fixedSide);
+                offsetHeight = (panel.CoordinateOffset - fixedSide) / 2;
 
-                panel[XLegendName].ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(resourceIcon, new KeyValuePair<RectangleF, PointF>(new RectangleF(startPosInText, 0, newHeight1, newWidth1), new PointF(0, -offsetHeight))));
+                panel[XLegendName].ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(resourceIcon, new KeyValuePair<RectangleF, PointF>(new RectangleF(startPosInText, 0, scaledSide, fixedSide), new PointF(0, -offsetHeight))));
                 // This entry reuses the StringFormat instance from the standby 1 entry.
                 format.LineAlignment = StringAlignment.Center;
                 format.Alignment = StringAlignment.Near;
-                panel[XLegendName].PointsWithInformationFormated.Add("STANDBY2TIME", new KeyValuePair<KeyValuePair<PointF, PointF>, KeyValuePair<string, StringFormat>>(new KeyValuePair<PointF, PointF>(new PointF(startPosInText, 0), new PointF(newHeight1 + OffsetTimeToClock, panel.CoordinateOffset / 2)), new KeyValuePair<string, StringFormat>(standBy2TimeSpan.ToString(), format)));
+                panel[XLegendName].PointsWithInformationFormated.Add("STANDBY2TIME", new KeyValuePair<KeyValuePair<PointF, PointF>, KeyValuePair<string, StringFormat>>(new KeyValuePair<PointF, PointF>(new PointF(startPosInText, 0), new PointF(scaledSide + OffsetTimeToClock, panel.CoordinateOffset / 2)), new KeyValuePair<string, StringFormat>(standBy2TimeSpan.ToString(), format)));
               }
             }
           }
