@@ -34,13 +34,13 @@ namespace Syrovio.Dalieco.View
             // bitmap source first. The source holds its own copy, so the GDI handle and the
             // bitmap are released right after.
             IntPtr hBitmap = bitmap.GetHbitmap();
-            ImageSource bitmap2 = Imaging.CreateBitmapSourceFromHBitmap(hBitmap,IntPtr.Zero,Int32Rect.Empty,BitmapSizeOptions.FromEmptyOptions());
+            ImageSource iconSource = Imaging.CreateBitmapSourceFromHBitmap(hBitmap,IntPtr.Zero,Int32Rect.Empty,BitmapSizeOptions.FromEmptyOptions());
             DeleteObject(hBitmap);
             bitmap.Dispose();
-            this.Icon = bitmap2;
+            this.Icon = iconSource;
 
             //TabView for SoftwareInformation
-            GenericTabControlViewModel gtcViewModel = this.aboutTabControl.DataContext as GenericTabControlViewModel;
+            GenericTabControlViewModel tabControlViewModel = this.aboutTabControl.DataContext as GenericTabControlViewModel;
             // Tabs are added in this order: software, one per device, diagnostics, licence
             // agreement, release notes.
             AboutSoftware aboutSoftwareView = new AboutSoftware();
@@ -53,7 +53,7 @@ namespace Syrovio.Dalieco.View
                  SoftwareVersion = System.Reflection.Assembly.GetEntryAssembly().GetName().Version.ToString()
             };
             aboutSoftwareView.DataContext = aboutSoftwareViewModel;
-            gtcViewModel.AddTabItem(Syrovio.Dalieco.Properties.Resources.IDS_TabHeaderAbout, aboutSoftwareView, aboutSoftwareViewModel);
+            tabControlViewModel.AddTabItem(Syrovio.Dalieco.Properties.Resources.IDS_TabHeaderAbout, aboutSoftwareView, aboutSoftwareViewModel);
             
              //TabView for Device
 			if (this.DataContext is AboutDialogVM && (this.DataContext as AboutDialogVM).DeviceVM != null)
@@ -64,7 +64,7 @@ namespace Syrovio.Dalieco.View
 				{
 					AboutDevice aboutDevice = new AboutDevice();
 					aboutDevice.DataContext = vmDevice;
-					gtcViewModel.AddTabItem(Syrovio.Dalieco.Properties.Resources.IDS_TabHeaderDevice, aboutDevice, vmDevice);
+					tabControlViewModel.AddTabItem(Syrovio.Dalieco.Properties.Resources.IDS_TabHeaderDevice, aboutDevice, vmDevice);
 				}
 			}
 
@@ -83,23 +83,23 @@ namespace Syrovio.Dalieco.View
                diagnoseViewModel = new DiagnoseViewModel();
             }
             diagnoseView.DataContext = diagnoseViewModel;
-            gtcViewModel.AddTabItem(Syrovio.Dalieco.Properties.Resources.IDS_TabHeaderDiagnose, diagnoseView, diagnoseViewModel);
+            tabControlViewModel.AddTabItem(Syrovio.Dalieco.Properties.Resources.IDS_TabHeaderDiagnose, diagnoseView, diagnoseViewModel);
 
             //TabView for Eula
             Eula eulaView = new Eula();
             EulaViewModel eulaViewModel = new EulaViewModel();
             eulaView.DataContext = eulaViewModel;
-            gtcViewModel.AddTabItem(Syrovio.Dalieco.Properties.Resources.IDS_TabHeaderEula, eulaView, eulaViewModel);
+            tabControlViewModel.AddTabItem(Syrovio.Dalieco.Properties.Resources.IDS_TabHeaderEula, eulaView, eulaViewModel);
 
             //TabView for ReleaseNotes
             try
             {
                 // The release notes are added last and inside a guard, so a failure here is only
                 // logged and the tabs already added stay shown.
-                ReleaseNotes rView = new ReleaseNotes();
-                ReleaseNotesViewModel rViewModel = new ReleaseNotesViewModel();
-                rView.DataContext = rViewModel;
-                gtcViewModel.AddTabItem(Syrovio.Dalieco.Properties.Resources.IDS_TabHeaderReleaseNotes, rView, rViewModel);
+                ReleaseNotes releaseNotesView = new ReleaseNotes();
+                ReleaseNotesViewModel releaseNotesViewModel = new ReleaseNotesViewModel();
+                releaseNotesView.DataContext = releaseNotesViewModel;
+                tabControlViewModel.AddTabItem(Syrovio.Dalieco.Properties.Resources.IDS_TabHeaderReleaseNotes, releaseNotesView, releaseNotesViewModel);
             }
             catch (Exception ex)
             {
