@@ -1009,16 +1009,16 @@ namespace Syrovio.Dalieco.View
             standBy2Level = offLevelCh1;
           }
         }
-        // The "new" values and offLevelOld feed the labels and keep the configured level under
-        // regulation. offLevel feeds the drawing and uses the scaled level. An endless standby
-        // replaces the off level in both, because the light never leaves that standby and the
-        // cycle restarts from it.
-        var newStandBy1 = IsLightRegulated ? standBy1LevelCh1 : standBy1Level;
-        var newStandBy2 = IsLightRegulated ? standBy2LevelCh1 : standBy2Level;
-        var offLevelValue = IsStandBy2Infinite ? newStandBy2 : offLevelCh1;
-        var offLevelOld = IsStandBy1Infinite ? newStandBy1 : offLevelValue;
-        var offLevelValueNew = IsStandBy2Infinite ? standBy2Level : offLevelCh1;
-        var offLevel = IsStandBy1Infinite ? standBy1Level : offLevelValueNew;
+        // standBy1Value, standBy2Value and offValue feed the labels and keep the configured level
+        // under regulation. offLevel feeds the drawing and uses the scaled level. An endless
+        // standby replaces the off level in both, because the light never leaves that standby and
+        // the cycle restarts from it.
+        var standBy1Value = IsLightRegulated ? standBy1LevelCh1 : standBy1Level;
+        var standBy2Value = IsLightRegulated ? standBy2LevelCh1 : standBy2Level;
+        var offOrStandBy2Value = IsStandBy2Infinite ? standBy2Value : offLevelCh1;
+        var offValue = IsStandBy1Infinite ? standBy1Value : offOrStandBy2Value;
+        var offOrStandBy2Level = IsStandBy2Infinite ? standBy2Level : offLevelCh1;
+        var offLevel = IsStandBy1Infinite ? standBy1Level : offOrStandBy2Level;
 
         PreparePath(onLevel, standBy1Level, standBy2Level, offLevel, Ch1Name, DashStyle.Solid, true);
 
@@ -1061,13 +1061,13 @@ namespace Syrovio.Dalieco.View
         // These are the label values for channel 2. An endless standby replaces the off level here
         // too. A regulated channel 2 shows its configured standby 1 level rather than the scaled
         // one.
-        var newStandBy1Ch2 = IsLightRegulatedCh2 ? this.standBy1LevelCh2 : standBy1LevelCh2;
-        var newStandBy2Ch2 = IsStandBy2Infinite ? standBy2LevelCh2 : this.offLevelCh2;
-        var offLevelCh2Value = IsStandBy1Infinite ? newStandBy1Ch2 : newStandBy2Ch2;
+        var standBy1ValueCh2 = IsLightRegulatedCh2 ? this.standBy1LevelCh2 : standBy1LevelCh2;
+        var offOrStandBy2ValueCh2 = IsStandBy2Infinite ? standBy2LevelCh2 : this.offLevelCh2;
+        var offValueCh2 = IsStandBy1Infinite ? standBy1ValueCh2 : offOrStandBy2ValueCh2;
         // A regulated channel 2 ends at the off level drawn for channel 1.
-        var newOffLevel = IsLightRegulatedCh2 ? offLevel : this.offLevelCh2;
-        var newOffLevel2 = IsStandBy2Infinite ? standBy2LevelCh2 : newOffLevel;
-        var offLevelCh2 = IsStandBy1Infinite ? standBy1LevelCh2 : newOffLevel2;
+        var baseOffLevelCh2 = IsLightRegulatedCh2 ? offLevel : this.offLevelCh2;
+        var offOrStandBy2LevelCh2 = IsStandBy2Infinite ? standBy2LevelCh2 : baseOffLevelCh2;
+        var offLevelCh2 = IsStandBy1Infinite ? standBy1LevelCh2 : offOrStandBy2LevelCh2;
 
         PreparePath(onLevelCh2, standBy1LevelCh2, standBy2LevelCh2, offLevelCh2, Ch2Name, DashStyle.Dash, false);
 
@@ -1092,7 +1092,7 @@ namespace Syrovio.Dalieco.View
         // These run after both paths because they read the same availability and position state.
         // Invalidate comes last, so a single repaint shows all of it.
         PrepareHeader();
-        PrepareLevels(onLevel, standBy1Level, standBy2Level, offLevel, offLevelOld, onLevelCh2, standBy1LevelCh2, standBy2LevelCh2, offLevelCh2, offLevelCh2Value);
+        PrepareLevels(onLevel, standBy1Level, standBy2Level, offLevel, offValue, onLevelCh2, standBy1LevelCh2, standBy2LevelCh2, offLevelCh2, offValueCh2);
         PrepareXLegend();
 
         (host.Child as Canvas.DALIecoCanvasPanel).Invalidate();
