@@ -159,7 +159,7 @@ namespace Syrovio.Dalieco.View
           xLegendFormat.Alignment = StringAlignment.Near;
           xLegendFormat.LineAlignment = StringAlignment.Center;
 
-          (p.host.Child as Canvas.DALIecoCanvasPanel).PointsWithInformation.Add(XLegendName, new KeyValuePair<KeyValuePair<PointF, PointF>, KeyValuePair<string, StringFormat>>(new KeyValuePair<PointF, PointF>(new PointF(100, 0), new PointF((p.host.Child as Canvas.DALIecoCanvasPanel).OffsetRight + 5, 0)), new KeyValuePair<string, StringFormat>(e.NewValue as string, xLegendFormat)));
+          (p.host.Child as Canvas.DALIecoCanvasPanel).PointsWithInformation.Add(XLegendName, new KeyValuePair<KeyValuePair<PointF, PointF>, KeyValuePair<string, StringFormat>>(new KeyValuePair<PointF, PointF>(new PointF(MaxPercent, 0), new PointF((p.host.Child as Canvas.DALIecoCanvasPanel).OffsetRight + 5, 0)), new KeyValuePair<string, StringFormat>(e.NewValue as string, xLegendFormat)));
         }
         else
         {
@@ -168,7 +168,7 @@ namespace Syrovio.Dalieco.View
           xLegendFormat.Alignment = StringAlignment.Near;
           xLegendFormat.LineAlignment = StringAlignment.Center;
 
-          (p.host.Child as Canvas.DALIecoCanvasPanel).PointsWithInformation.Add(XLegendName, new KeyValuePair<KeyValuePair<PointF, PointF>, KeyValuePair<string, StringFormat>>(new KeyValuePair<PointF, PointF>(new PointF(100, 0), new PointF((p.host.Child as Canvas.DALIecoCanvasPanel).OffsetRight + 5, 0)), new KeyValuePair<string, StringFormat>(e.NewValue as string, xLegendFormat)));
+          (p.host.Child as Canvas.DALIecoCanvasPanel).PointsWithInformation.Add(XLegendName, new KeyValuePair<KeyValuePair<PointF, PointF>, KeyValuePair<string, StringFormat>>(new KeyValuePair<PointF, PointF>(new PointF(MaxPercent, 0), new PointF((p.host.Child as Canvas.DALIecoCanvasPanel).OffsetRight + 5, 0)), new KeyValuePair<string, StringFormat>(e.NewValue as string, xLegendFormat)));
         }
 
         (p.host.Child as Canvas.DALIecoCanvasPanel).Invalidate();
@@ -997,13 +997,13 @@ namespace Syrovio.Dalieco.View
           // Under regulation, the standby level is a percentage of the drawn on level, capped at
           // 100. For example, an on level of 50 with standby 1 at 20 draws 10. Without regulation
           // the configured level is drawn as it is.
-          standBy1Level = IsLightRegulated ? Math.Min(100, onLevel * (standBy1LevelCh1 / 100)) : standBy1LevelCh1;
+          standBy1Level = IsLightRegulated ? Math.Min(MaxPercent, onLevel * (standBy1LevelCh1 / MaxPercent)) : standBy1LevelCh1;
           // A standby level below the channel minimum falls back to the off level.
           if (!IsStandBy1Ch1Available)
           {
             standBy1Level = offLevelCh1;
           }
-          standBy2Level = IsLightRegulated ? Math.Min(100, onLevel * (standBy2LevelCh1 / 100)) : standBy2LevelCh1;
+          standBy2Level = IsLightRegulated ? Math.Min(MaxPercent, onLevel * (standBy2LevelCh1 / MaxPercent)) : standBy2LevelCh1;
           if (!IsStandBy2Ch1Available)
           {
             standBy2Level = offLevelCh1;
@@ -1032,7 +1032,7 @@ namespace Syrovio.Dalieco.View
           {
             // A regulated channel 2 scales channel 1's standby percentages against its own on
             // level. For example, an on level of 80 with standby 1 at 20 gives 16.
-            standBy1LevelCh2 = Math.Min(100, onLevelCh2 * (standBy1LevelCh1 / 100));
+            standBy1LevelCh2 = Math.Min(MaxPercent, onLevelCh2 * (standBy1LevelCh1 / MaxPercent));
           }
           else if (channelCoupling)
           {
@@ -1047,7 +1047,7 @@ namespace Syrovio.Dalieco.View
 
           if (IsLightRegulatedCh2)
           {
-            standBy2LevelCh2 = Math.Min(100, onLevelCh2 * (standBy2LevelCh1 / 100));
+            standBy2LevelCh2 = Math.Min(MaxPercent, onLevelCh2 * (standBy2LevelCh1 / MaxPercent));
           }
           else if (channelCoupling)
           {
@@ -1195,16 +1195,16 @@ namespace Syrovio.Dalieco.View
         var startPosInText = (Position(Positions.StartOn) + Position(Positions.StartSwitchOffDelay)) / 2;
         var resourceIcon = Dalieco.Properties.Resources.LightRegulationUp;
 
-        // The icons shrink to two thirds of their resource size. The offsets of 3 keep a gap
+        // The icons shrink to two thirds of their resource size. OffsetCloudSun keeps a gap
         // between them and the line.
         var width = resourceIcon.Width * 2f / 3f;
         var height = resourceIcon.Height * 2f / 3f;
-        path.ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(resourceIcon, new KeyValuePair<RectangleF, PointF>(new RectangleF(startPosInText, onLevel, width, height), new PointF(-width / 2, height + 3))));
+        path.ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(resourceIcon, new KeyValuePair<RectangleF, PointF>(new RectangleF(startPosInText, onLevel, width, height), new PointF(-width / 2, height + OffsetCloudSun))));
 
         resourceIcon = Dalieco.Properties.Resources.LightRegulationDown;
         width = resourceIcon.Width * 2f / 3f;
         height = resourceIcon.Height * 2f / 3f;
-        path.ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(resourceIcon, new KeyValuePair<RectangleF, PointF>(new RectangleF(startPosInText, onLevel, width, height), new PointF(-width / 2, -3))));
+        path.ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(resourceIcon, new KeyValuePair<RectangleF, PointF>(new RectangleF(startPosInText, onLevel, width, height), new PointF(-width / 2, -OffsetCloudSun))));
       }
     }
 
