@@ -11,7 +11,7 @@ using System.Drawing.Drawing2D;
 using System.Globalization;
 using System.Linq;
 using System.Windows;
-using CD = Syrovio.Dalieco.Properties.Resources;
+using AppResources = Syrovio.Dalieco.Properties.Resources;
 using AutomationModes = Syrovio.Dalieco.Backend.Model.DaliecoModeDependentV1.AutomationModes;
 
 namespace Syrovio.Dalieco.View
@@ -842,25 +842,25 @@ namespace Syrovio.Dalieco.View
             // gives a width of 26.7 and an x shift of -(26.7 + 6.7) = -33.3. The on icon is placed
             // at y 100 and the off icon at y 0.
             float width = panel.CoordinateOffset * 2 / 3;
-            float height = CD.LightOn.Height / (CD.LightOn.Width / width);
+            float height = AppResources.LightOn.Height / (AppResources.LightOn.Width / width);
             panel.ListOfIconsAtPoints.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(
-                CD.LightOn, new KeyValuePair<RectangleF, PointF>(
+                AppResources.LightOn, new KeyValuePair<RectangleF, PointF>(
                     new RectangleF(0, MaxPercent, width, height), new PointF(-width - ((panel.CoordinateOffset - width) / 2), height))));
 
             width = panel.CoordinateOffset * 2 / 3;
-            height = CD.LightOff.Height / (CD.LightOff.Width / width);
+            height = AppResources.LightOff.Height / (AppResources.LightOff.Width / width);
 
             panel.ListOfIconsAtPoints.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(
-                CD.LightOff, new KeyValuePair<RectangleF, PointF>(
+                AppResources.LightOff, new KeyValuePair<RectangleF, PointF>(
                     new RectangleF(0, 0, width, height), new PointF(-width - ((panel.CoordinateOffset - width) / 2), height))));
 
             // The legend is drawn at 65% of its native size at the top right corner, shifted right
             // by CoordinateOffsetRight less its width.
-            width = CD.Legend.Width * 0.65f;
-            height = CD.Legend.Height * 0.65f;
+            width = AppResources.Legend.Width * 0.65f;
+            height = AppResources.Legend.Height * 0.65f;
 
             panel.ListOfIconsAtPoints.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(
-                CD.Legend, new KeyValuePair<RectangleF, PointF>(
+                AppResources.Legend, new KeyValuePair<RectangleF, PointF>(
                     new RectangleF(MaxPercent, MaxPercent, width, height), new PointF(panel.CoordinateOffsetRight - width, 0))));
 
             panel.Show();
@@ -908,20 +908,20 @@ namespace Syrovio.Dalieco.View
                 var diffStandby1LevelValueCh1 = percentLevel ? standBy1LevelCh1 : diffStandby1Ch1;
                 var diffStandby2LevelValueCh1 = percentLevel ? standBy2LevelCh1 : diffStandby2Ch1;
                 // Check wheter the standby2 has a  infinite time
-                var offLevelValueCh1 = IsStandBy2Infinite ? diffStandby2LevelValueCh1 : offLevelCh1;
+                var offOrStandBy2ValueCh1 = IsStandBy2Infinite ? diffStandby2LevelValueCh1 : offLevelCh1;
                 // Check wheter the standby1 has a infinite time
-                var offLevelValueCh12 = IsStandBy1Infinite ? diffStandby1LevelValueCh1 : offLevelValueCh1;
+                var offLevelValueCh1 = IsStandBy1Infinite ? diffStandby1LevelValueCh1 : offOrStandBy2ValueCh1;
 
                 // Check wheter the standby2 has a infinite time
-                var diffOffLevelCh1 = IsStandBy2Infinite ? diffStandby2Ch1 : offLevelCh1;
+                var diffOffOrStandBy2LevelCh1 = IsStandBy2Infinite ? diffStandby2Ch1 : offLevelCh1;
                 // Check wheter the standby1 has a infinite time
-                var diffOffLevelCh12 = IsStandBy1Infinite ? diffStandby1Ch1 : diffOffLevelCh1;
+                var diffOffLevelCh1 = IsStandBy1Infinite ? diffStandby1Ch1 : diffOffOrStandBy2LevelCh1;
 
                 // The off level passed here is the height where the curve starts and ends. When a
                 // standby is infinite the light never reaches off, so that standby's height
                 // replaces it. Standby1 is tested last and wins, although IsStandBy2Available
                 // already excludes both being infinite at once.
-                PreparePath(diffOnLevel, diffStandby1Ch1, diffStandby2Ch1, diffOffLevelCh12, CH1Name, DashStyle.Solid);
+                PreparePath(diffOnLevel, diffStandby1Ch1, diffStandby2Ch1, diffOffLevelCh1, CH1Name, DashStyle.Solid);
 
                 // In regulated mode channel 2 runs from the full channel 1 on level and scales it
                 // by channel 1's standby percentages, capped at 100. Example: on 100 and standby1
@@ -933,18 +933,18 @@ namespace Syrovio.Dalieco.View
                 var diffStandby1LevelValueCh2 = percentLevel ? standBy1LevelCh2 : diffStandby1Ch2;
 
                 // Check wheter the standby2 has a infinite time
-                var offLevelValueCh2 = IsStandBy2Infinite ? diffStandby2Ch2 : offLevelCh2;
+                var offOrStandBy2ValueCh2 = IsStandBy2Infinite ? diffStandby2Ch2 : offLevelCh2;
                 // Check wheter the standby1 has a infinite time
-                var offLevelValueCh22 = IsStandBy1Infinite ? diffStandby1LevelValueCh2 : offLevelValueCh2;
+                var offLevelValueCh2 = IsStandBy1Infinite ? diffStandby1LevelValueCh2 : offOrStandBy2ValueCh2;
 
                 // In regulated mode channel 2 starts and ends at the same height as channel 1.
-                var diffOffLevelCh2 = percentLevel ? diffOffLevelCh12 : offLevelCh2;
+                var diffBaseOffLevelCh2 = percentLevel ? diffOffLevelCh1 : offLevelCh2;
                 // Check wheter the standby2 has a infinite time
-                var diffOffLevelCh22 = IsStandBy2Infinite ? diffStandby2Ch2 : diffOffLevelCh2;
+                var diffOffOrStandBy2LevelCh2 = IsStandBy2Infinite ? diffStandby2Ch2 : diffBaseOffLevelCh2;
                 // Check wheter the standby1 has a infinite time
-                var diffOffLevelCh222 = IsStandBy1Infinite ? diffStandby1Ch2 : diffOffLevelCh22;
+                var diffOffLevelCh2 = IsStandBy1Infinite ? diffStandby1Ch2 : diffOffOrStandBy2LevelCh2;
 
-                PreparePath(diffOnLevelCh2, diffStandby1Ch2, diffStandby2Ch2, diffOffLevelCh222, CH2Name, DashStyle.Dash);
+                PreparePath(diffOnLevelCh2, diffStandby1Ch2, diffStandby2Ch2, diffOffLevelCh2, CH2Name, DashStyle.Dash);
 
                 ((host.Child as Syrovio.Dalieco.Canvas.DALIecoCanvasPanel)[CH1Name].FillColor1) = System.Drawing.Color.FromArgb(255, System.Drawing.Color.LightGray);
                 ((host.Child as Syrovio.Dalieco.Canvas.DALIecoCanvasPanel)[CH1Name].FillColor2) = System.Drawing.Color.FromArgb(255, System.Drawing.Color.LightGray);
@@ -966,17 +966,16 @@ namespace Syrovio.Dalieco.View
                 PrepareHeader();
                 // PrepareLevels needs both the plotted heights and the off label values, because
                 // the two differ in regulated mode.
-                PrepareLevels(diffOnLevel, diffStandby1Ch1, diffStandby2Ch1, diffOffLevelCh12, offLevelValueCh12,
-                    diffOnLevelCh2, diffStandby1Ch2, diffStandby2Ch2, diffOffLevelCh222, offLevelValueCh22);
+                PrepareLevels(diffOnLevel, diffStandby1Ch1, diffStandby2Ch1, diffOffLevelCh1, offLevelValueCh1,
+                    diffOnLevelCh2, diffStandby1Ch2, diffStandby2Ch2, diffOffLevelCh2, offLevelValueCh2);
                 PrepareXLegend();
 
                 (host.Child as Syrovio.Dalieco.Canvas.DALIecoCanvasPanel).Invalidate();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Exceptions stop here, so they never reach the property change callbacks that
                 // call this method, and Invalidate is skipped for that round.
-                var temp = ex.Message;
             }
         }
 
@@ -1085,20 +1084,20 @@ namespace Syrovio.Dalieco.View
             // at the on height, with one offset to each side of the plateau.
             if (IsLightRegulated)
             {
-                var temp = (Position(Positions.StartOn) + Position(Positions.StartSwitchOffDelay)) / 2;
-                var icon = CD.Cloudy;
+                var iconX = (Position(Positions.StartOn) + Position(Positions.StartSwitchOffDelay)) / 2;
+                var icon = AppResources.Cloudy;
                 var widthIcon = icon.Width * 2f / 3;
                 var heightIcon = icon.Height * 2f / 3;
                 path.ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(
                 icon, new KeyValuePair<RectangleF, PointF>(
-                    new RectangleF(temp, onLevel, widthIcon, heightIcon), new PointF(-widthIcon / 2, heightIcon + OffsetCloudSun))));
+                    new RectangleF(iconX, onLevel, widthIcon, heightIcon), new PointF(-widthIcon / 2, heightIcon + OffsetCloudSun))));
 
-                icon = CD.Sunny;
+                icon = AppResources.Sunny;
                 widthIcon = icon.Width * 2f / 3;
                 heightIcon = icon.Height * 2f / 3;
                 path.ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(
                 icon, new KeyValuePair<RectangleF, PointF>(
-                    new RectangleF(temp, onLevel, widthIcon, heightIcon), new PointF(-widthIcon / 2, -OffsetCloudSun))));
+                    new RectangleF(iconX, onLevel, widthIcon, heightIcon), new PointF(-widthIcon / 2, -OffsetCloudSun))));
             }
         }
 
@@ -1532,22 +1531,22 @@ namespace Syrovio.Dalieco.View
 
             Icon icon;
             var xcoordinate = Position(Positions.StartFadeToOn);
-            var height = panel.CoordinateOffset * 2 / 3;
-            var yCoordinate = (panel.CoordinateOffset - height) / 2;
-            var width = height;
-            var temp = 0f;
+            var largeIconSide = panel.CoordinateOffset * 2 / 3;
+            var yCoordinate = (panel.CoordinateOffset - largeIconSide) / 2;
+            var fixedSide = largeIconSide;
+            var scaledSide = 0f;
 
             panel[DALIecoCanvasPanel.XLegendName].ListOfIconsAtPointsWithOffset.Clear();
             panel[DALIecoCanvasPanel.XLegendName].PointsWithInformationFormated.Clear();
 
             // The on icon is automatic only with automatic presence detection. Semi-automatic and
             // off both show the manual icon.
-            icon = IsMotionDetectionAuto ? CD.AutoOn : CD.ManualOn;
-            width = height;
-            temp = (icon.Width / (icon.Height / width));
+            icon = IsMotionDetectionAuto ? AppResources.AutoOn : AppResources.ManualOn;
+            fixedSide = largeIconSide;
+            scaledSide = (icon.Width / (icon.Height / fixedSide));
             panel[DALIecoCanvasPanel.XLegendName].ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(
                 icon, new KeyValuePair<RectangleF, PointF>(
-                    new RectangleF(xcoordinate, 0, temp, width), new PointF(-temp / 2, -yCoordinate))));
+                    new RectangleF(xcoordinate, 0, scaledSide, fixedSide), new PointF(-scaledSide / 2, -yCoordinate))));
 
             // Without presence detection, developer mode shows only the on icon. The
             // architectural, educational and industrial modes add a manual icon at
@@ -1555,7 +1554,7 @@ namespace Syrovio.Dalieco.View
             // clock at StartOn.
             if (IsMotionDetectionOff)
             {
-                icon = CD.ManualOn;
+                icon = AppResources.ManualOn;
                 switch (mode)
                 {
                     case DaliEcoConfigurationV1.Modes.DeveloperMode:
@@ -1567,11 +1566,11 @@ namespace Syrovio.Dalieco.View
                         //left letter alignment, after clock symbol
                         xcoordinate = Position(Positions.StartFadeToStandBy1);
 
-                        temp = (icon.Width / (icon.Height / width));
-                        yCoordinate = (panel.CoordinateOffset - width) / 2;
+                        scaledSide = (icon.Width / (icon.Height / fixedSide));
+                        yCoordinate = (panel.CoordinateOffset - fixedSide) / 2;
                         panel[DALIecoCanvasPanel.XLegendName].ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(
                             icon, new KeyValuePair<RectangleF, PointF>(
-                                new RectangleF(xcoordinate, 0, temp, width), new PointF(-temp / 2, -yCoordinate))));
+                                new RectangleF(xcoordinate, 0, scaledSide, fixedSide), new PointF(-scaledSide / 2, -yCoordinate))));
                         break;
 
                     case DaliEcoConfigurationV1.Modes.HotelMode:
@@ -1579,14 +1578,14 @@ namespace Syrovio.Dalieco.View
                         xcoordinate = Position(Positions.StartOn);
 
                         //left letter alignment, after clock symbol
-                        icon = CD.Clock;
-                        width = panel.CoordinateOffset / 3;
-                        temp = (icon.Width / (icon.Height / width));
-                        yCoordinate = (panel.CoordinateOffset - width) / 2;
+                        icon = AppResources.Clock;
+                        fixedSide = panel.CoordinateOffset / 3;
+                        scaledSide = (icon.Width / (icon.Height / fixedSide));
+                        yCoordinate = (panel.CoordinateOffset - fixedSide) / 2;
 
                         panel[DALIecoCanvasPanel.XLegendName].ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(
                             icon, new KeyValuePair<RectangleF, PointF>(
-                                new RectangleF(xcoordinate, 0, temp, width), new PointF(0, -yCoordinate))));
+                                new RectangleF(xcoordinate, 0, scaledSide, fixedSide), new PointF(0, -yCoordinate))));
 
                         var stringFormat = new StringFormat();
                         stringFormat.LineAlignment = StringAlignment.Center;
@@ -1594,7 +1593,7 @@ namespace Syrovio.Dalieco.View
 
                         // Nullable ToString gives an empty string for null, so an infinite delay
                         // shows no time.
-                        panel[DALIecoCanvasPanel.XLegendName].PointsWithInformationFormated.Add("ONTIME", new KeyValuePair<KeyValuePair<PointF, PointF>, KeyValuePair<string, StringFormat>>(new KeyValuePair<PointF, PointF>(new PointF(xcoordinate, 0), new PointF(temp + OffsetTimeToClock, panel.CoordinateOffset / 2)), new KeyValuePair<string, StringFormat>(this.switchOffDelayTimeSpan.ToString(), stringFormat)));
+                        panel[DALIecoCanvasPanel.XLegendName].PointsWithInformationFormated.Add("ONTIME", new KeyValuePair<KeyValuePair<PointF, PointF>, KeyValuePair<string, StringFormat>>(new KeyValuePair<PointF, PointF>(new PointF(xcoordinate, 0), new PointF(scaledSide + OffsetTimeToClock, panel.CoordinateOffset / 2)), new KeyValuePair<string, StringFormat>(this.switchOffDelayTimeSpan.ToString(), stringFormat)));
                         break;
                 }
             }
@@ -1602,34 +1601,34 @@ namespace Syrovio.Dalieco.View
             {
                 //left letter alignment, after clock symbol
                 xcoordinate = Position(Positions.StartSwitchOffDelay);
-                // Keeps the width of the on icon before temp is reused. It shifts the clock and
-                // its time text to the right of that icon.
-                var switchTemp = temp;
-                icon = CD.AutoOff;
-                width = panel.CoordinateOffset * 2 / 3;
-                temp = (icon.Width / (icon.Height / width));
-                yCoordinate = (panel.CoordinateOffset - width) / 2;
+                // Keeps the width of the on icon before scaledSide is reused. It shifts the clock
+                // and its time text to the right of that icon.
+                var startIconWidth = scaledSide;
+                icon = AppResources.AutoOff;
+                fixedSide = panel.CoordinateOffset * 2 / 3;
+                scaledSide = (icon.Width / (icon.Height / fixedSide));
+                yCoordinate = (panel.CoordinateOffset - fixedSide) / 2;
 
                 panel[DALIecoCanvasPanel.XLegendName].ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(
                     icon, new KeyValuePair<RectangleF, PointF>(
-                        new RectangleF(xcoordinate, 0, temp, width), new PointF(-temp / 2, -yCoordinate))));
+                        new RectangleF(xcoordinate, 0, scaledSide, fixedSide), new PointF(-scaledSide / 2, -yCoordinate))));
 
-                icon = CD.Clock;
+                icon = AppResources.Clock;
 
-                width = panel.CoordinateOffset / 3;
-                // In this block temp is the clock's height for a width of one third of
+                fixedSide = panel.CoordinateOffset / 3;
+                // In this block scaledSide is the clock's height for a width of one third of
                 // CoordinateOffset, the reverse of the other clock blocks.
-                temp = (icon.Height / (icon.Width / width));
-                yCoordinate = (panel.CoordinateOffset - temp) / 2;
+                scaledSide = (icon.Height / (icon.Width / fixedSide));
+                yCoordinate = (panel.CoordinateOffset - scaledSide) / 2;
                 panel[DALIecoCanvasPanel.XLegendName].ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(
                     icon, new KeyValuePair<RectangleF, PointF>(
-                        new RectangleF(xcoordinate, 0, width, temp), new PointF(-width / 2 + switchTemp, -yCoordinate))));
+                        new RectangleF(xcoordinate, 0, fixedSide, scaledSide), new PointF(-fixedSide / 2 + startIconWidth, -yCoordinate))));
 
                 var stringFormat = new StringFormat();
                 stringFormat.LineAlignment = StringAlignment.Center;
                 stringFormat.Alignment = StringAlignment.Near;
 
-                panel[DALIecoCanvasPanel.XLegendName].PointsWithInformationFormated.Add("ONTIME", new KeyValuePair<KeyValuePair<PointF, PointF>, KeyValuePair<string, StringFormat>>(new KeyValuePair<PointF, PointF>(new PointF(xcoordinate, 0), new PointF(switchTemp + width / 2 + OffsetTimeToClock, panel.CoordinateOffset / 2)), new KeyValuePair<string, StringFormat>(this.switchOffDelayTimeSpan.ToString(), stringFormat)));
+                panel[DALIecoCanvasPanel.XLegendName].PointsWithInformationFormated.Add("ONTIME", new KeyValuePair<KeyValuePair<PointF, PointF>, KeyValuePair<string, StringFormat>>(new KeyValuePair<PointF, PointF>(new PointF(xcoordinate, 0), new PointF(startIconWidth + fixedSide / 2 + OffsetTimeToClock, panel.CoordinateOffset / 2)), new KeyValuePair<string, StringFormat>(this.switchOffDelayTimeSpan.ToString(), stringFormat)));
             }
 
             // Times are shown only for a standby that is available, timed and non-zero. The
@@ -1637,36 +1636,36 @@ namespace Syrovio.Dalieco.View
             if (IsStandBy1Available && !IsStandBy1Infinite && !IsStandBy1Time0)
             {
                 xcoordinate = Position(Positions.StartStandBy1);
-                icon = CD.Clock;
-                width = panel.CoordinateOffset / 3;
-                temp = (icon.Width / (icon.Height / width));
-                yCoordinate = (panel.CoordinateOffset - width) / 2;
+                icon = AppResources.Clock;
+                fixedSide = panel.CoordinateOffset / 3;
+                scaledSide = (icon.Width / (icon.Height / fixedSide));
+                yCoordinate = (panel.CoordinateOffset - fixedSide) / 2;
                 panel[DALIecoCanvasPanel.XLegendName].ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(
                     icon, new KeyValuePair<RectangleF, PointF>(
-                        new RectangleF(xcoordinate, 0, temp, width), new PointF(0, -yCoordinate))));
+                        new RectangleF(xcoordinate, 0, scaledSide, fixedSide), new PointF(0, -yCoordinate))));
 
                 var stringFormat = new StringFormat();
                 stringFormat.LineAlignment = StringAlignment.Center;
                 stringFormat.Alignment = StringAlignment.Near;
 
-                panel[DALIecoCanvasPanel.XLegendName].PointsWithInformationFormated.Add("STANDBY1TIME", new KeyValuePair<KeyValuePair<PointF, PointF>, KeyValuePair<string, StringFormat>>(new KeyValuePair<PointF, PointF>(new PointF(xcoordinate, 0), new PointF(temp + OffsetTimeToClock, panel.CoordinateOffset / 2)), new KeyValuePair<string, StringFormat>(this.standBy1TimeSpan.ToString(), stringFormat)));
+                panel[DALIecoCanvasPanel.XLegendName].PointsWithInformationFormated.Add("STANDBY1TIME", new KeyValuePair<KeyValuePair<PointF, PointF>, KeyValuePair<string, StringFormat>>(new KeyValuePair<PointF, PointF>(new PointF(xcoordinate, 0), new PointF(scaledSide + OffsetTimeToClock, panel.CoordinateOffset / 2)), new KeyValuePair<string, StringFormat>(this.standBy1TimeSpan.ToString(), stringFormat)));
 
                 //Draw second only if first one is available
                 if (IsStandBy2Available && !IsStandBy2Infinite && !IsStandBy2Time0)
                 {
                     xcoordinate = Position(Positions.StartStandBy2);
-                    icon = CD.Clock;
-                    width = panel.CoordinateOffset / 3;
-                    temp = (icon.Width / (icon.Height / width));
-                    yCoordinate = (panel.CoordinateOffset - width) / 2;
+                    icon = AppResources.Clock;
+                    fixedSide = panel.CoordinateOffset / 3;
+                    scaledSide = (icon.Width / (icon.Height / fixedSide));
+                    yCoordinate = (panel.CoordinateOffset - fixedSide) / 2;
                     panel[DALIecoCanvasPanel.XLegendName].ListOfIconsAtPointsWithOffset.Add(new KeyValuePair<Icon, KeyValuePair<RectangleF, PointF>>(
                         icon, new KeyValuePair<RectangleF, PointF>(
-                            new RectangleF(xcoordinate, 0, temp, width), new PointF(0, -yCoordinate))));
+                            new RectangleF(xcoordinate, 0, scaledSide, fixedSide), new PointF(0, -yCoordinate))));
 
                     stringFormat.LineAlignment = StringAlignment.Center;
                     stringFormat.Alignment = StringAlignment.Near;
 
-                    panel[DALIecoCanvasPanel.XLegendName].PointsWithInformationFormated.Add("STANDBY2TIME", new KeyValuePair<KeyValuePair<PointF, PointF>, KeyValuePair<string, StringFormat>>(new KeyValuePair<PointF, PointF>(new PointF(xcoordinate, 0), new PointF(temp + OffsetTimeToClock, panel.CoordinateOffset / 2)), new KeyValuePair<string, StringFormat>(this.standBy2TimeSpan.ToString(), stringFormat)));
+                    panel[DALIecoCanvasPanel.XLegendName].PointsWithInformationFormated.Add("STANDBY2TIME", new KeyValuePair<KeyValuePair<PointF, PointF>, KeyValuePair<string, StringFormat>>(new KeyValuePair<PointF, PointF>(new PointF(xcoordinate, 0), new PointF(scaledSide + OffsetTimeToClock, panel.CoordinateOffset / 2)), new KeyValuePair<string, StringFormat>(this.standBy2TimeSpan.ToString(), stringFormat)));
                 }
             }
         }
@@ -1772,7 +1771,7 @@ namespace Syrovio.Dalieco.View
         /// </summary>
         private TimeSpan? ConvertToTimeSpan(byte time)
         {
-            var temp = new TimeSpan();
+            var timeSpan = new TimeSpan();
             if (time >= 0xB4)
             {
                 // Infinite time
@@ -1783,16 +1782,16 @@ namespace Syrovio.Dalieco.View
                 if (time < 0x3C)
                 {
                     // Seconds
-                    temp = new TimeSpan(0, 0, time).Duration();
+                    timeSpan = new TimeSpan(0, 0, time).Duration();
                 }
                 else
                 {
                     // At least one minute
-                    temp = new TimeSpan(0, (time - 0x3B), 0).Duration();
+                    timeSpan = new TimeSpan(0, (time - 0x3B), 0).Duration();
                 }
 
                 // return result
-                return temp;
+                return timeSpan;
             }
         }
 
